@@ -1,0 +1,67 @@
+using Microsoft.Extensions.Options;
+using System;
+using System.Net.Http.Headers;
+using ZENRETIA2.Shared;
+using Microsoft.AspNetCore.Components;
+
+namespace InterfaceService.Services
+{
+    /// <summary>
+    /// Hands out one shared HttpClient, setting its base address on first use and switching it for
+    /// mobile visitors.
+    /// </summary>
+    public class BlazorWASMAuthenticatedHttpClient : IAuthenticatedHttpClient
+    {
+        private readonly HttpClient _httpClient;
+        private readonly NavigationManager NavigationManager;
+
+        public BlazorWASMAuthenticatedHttpClient(HttpClient httpClient,  NavigationManager navigationManager)
+        {
+            _httpClient = httpClient;
+            NavigationManager = navigationManager;
+        }
+
+        public async Task<HttpClient> CreateClient()
+        {
+            if (_httpClient.BaseAddress == null)
+            {
+                // Throws if the "_currentUrl" environment variable is unset, because Uri rejects
+                // null.
+                var s = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                // Only addresses outside this list are trimmed; listed ones are already bare roots
+                // with a trailing slash.
+                if (s.OriginalString != "https://localhost:44347/" &&
+                    s.OriginalString != "https://www.portal.example/" &&
+                    s.OriginalString != "https://portal.example/" &&
+                    s.OriginalString != "https://portal-vn.example/" &&
+                    s.OriginalString != "https://portal-alt.example/" &&
+                    s.OriginalString != "https://portal-app.example/" &&
+                    s.OriginalString != "https://portal-test.example/" &&
+                    s.OriginalString != "https://duelsite-app.example/" &&
+                    s.OriginalString != "https://www.duelsite.example/" &&
+                    s.OriginalString != "https://duelsite.example/")
+                    try
+                    {
+                        s = new Uri(s.OriginalString.Replace(s.LocalPath, string.Empty));
+
+                    }
+                    catch (UriFormatException ex) {
+                        s = new Uri("https://portal.example");
+                    }
+                if(s ==  null)
+                {
+                    s = new Uri("https://portal.example");
+                }
+                _httpClient.BaseAddress = s;
+
+            }
+            // Runs on every call, not only the first, so the mobile base address replaces whatever
+            // was set earlier.
+            if (!NavigationManager.Uri.IsNotMobile() && NavigationManager.Uri.IsSelroRel())
+            {
+                _httpClient.BaseAddress = new Uri("https://duelsite.example/mobile/");
+            }
+            return _httpClient;
+        }
+    }
+}

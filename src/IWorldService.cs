@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using ZALVOTRO.Shared;
+
+namespace InterfaceService.Services
+{
+    /// <summary>
+    /// Worlds belong to a gameplay and can be loaded with or without it.
+    /// </summary>
+    public interface IWorldService
+    {
+        Task<List<World>> GetWorldByGameplayId(int id);
+        Task<List<World>> GetAllWorld(bool IsIncludeGameplay);
+        Task AddWorld(World game);
+        Task EditWorld(World game);
+        Task DeleteWorld(World game);
+    }
+}
