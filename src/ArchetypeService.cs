@@ -11,7 +11,6 @@ using ZENRETIA2.Shared.gRPCService;
 using Grpc.Net.Client.Web;
 using static ZENRETIA2.Shared.gRPCService.DeckArchetypeService;
 using Grpc.Net.Client;
-using ZENRETIA2.Shared.ResponseModel;
 using Microsoft.JSInterop;
 using Microsoft.AspNetCore.Components;
 using static ZENRETIA2.Shared.gRPCService.V3.DeckArchetypeServiceV3;

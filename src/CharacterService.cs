@@ -1,6 +1,6 @@
 using System.Net.Http.Json;
 using Microsoft.AspNetCore.Components;
-using YGOVN2.Shared;
+using ZENRETIA2.Shared;
 namespace InterfaceService.Services
 {
     /// <summary>

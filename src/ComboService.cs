@@ -1,7 +1,7 @@
 using System.Net.Http.Json;
-using YGOVN2.Shared;
-using YGOVN2.Shared.gRPCService;
-using YGOVN2.Shared.Extension;
+using ZENRETIA2.Shared;
+using ZENRETIA2.Shared.gRPCService;
+using ZENRETIA2.Shared.Extension;
 
 namespace InterfaceService.Services
 {
@@ -16,9 +16,9 @@ namespace InterfaceService.Services
         private IAuthenticatedHttpClient _authenticatedHttpClient;
 
         private IPrerenderService _prerenderService;
-		private YGOVN2.Shared.gRPCService.ComboService.ComboServiceClient _comboServiceClient;
+		private ZENRETIA2.Shared.gRPCService.ComboService.ComboServiceClient _comboServiceClient;
 
-		public ComboService(IAnonymousHttpClient anonymousHttpClient, IAuthenticatedHttpClient authenticatedHttpClient, IPrerenderService prerenderService, YGOVN2.Shared.gRPCService.ComboService.ComboServiceClient comboServiceClient)
+		public ComboService(IAnonymousHttpClient anonymousHttpClient, IAuthenticatedHttpClient authenticatedHttpClient, IPrerenderService prerenderService, ZENRETIA2.Shared.gRPCService.ComboService.ComboServiceClient comboServiceClient)
         {
             this._anonymousHttpClient = anonymousHttpClient;
             this._authenticatedHttpClient = authenticatedHttpClient;

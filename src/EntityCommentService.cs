@@ -5,7 +5,6 @@ using Microsoft.AspNetCore.Components;
 using System.Net.Http.Json;
 using ZENRETIA2.Shared;
 using ZENRETIA2.Shared.Extension;
-using ZENRETIA2.Shared.gRPCService;
 
 namespace InterfaceService.Services
 {

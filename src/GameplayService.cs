@@ -1,7 +1,6 @@
 using Grpc.Core;
 using Grpc.Net.Client;
 using Grpc.Net.Client.Web;
-using InterfaceService.Interface;
 using Microsoft.AspNetCore.Components;
 using System.Net.Http.Json;
 using ZENRETIA2.Shared;

@@ -1,4 +1,3 @@
-using InterfaceService.Interface;
 using System.Net.Http.Json;
 using ZENRETIA2.Shared;
 

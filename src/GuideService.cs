@@ -5,7 +5,6 @@ using System.Net.Http;
 using System.Threading.Tasks;
 using System.Net.Http.Json;
 using ZENRETIA2.Shared;
-using ZENRETIA2.Services;
 using ZENRETIA2.Shared.gRPCService;
 using Grpc.Core;
 using Google.Protobuf;

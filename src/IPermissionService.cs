@@ -1,5 +1,5 @@
 using System.Threading.Tasks;
-using ZALVOTRO.Shared;
+using ZENRETIA2.Shared;
 
 namespace InterfaceService.Services
 {

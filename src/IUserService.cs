@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ZALVOTRO.Shared;
+using ZENRETIA2.Shared;
 
 namespace InterfaceService.Services
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ZALVOTRO.Shared;
+using ZENRETIA2.Shared;
 
 namespace InterfaceService.Services
 {

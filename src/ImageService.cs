@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Net.Http.Json;
-using ZENRETIA2.Services;
 using ZENRETIA2.Shared;
 using System.Net.Http;
 using System.Linq;

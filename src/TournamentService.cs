@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Net.Http;
 using System.Text.Json;
-using YGOVN2.Shared;
+using ZENRETIA2.Shared;
 using System.Net.Http.Json; 
 using Microsoft.Extensions.Http;
 

@@ -1,8 +1,7 @@
-using InterfaceService.Interfaces;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Authorization;
 using System.Net.Http.Json;
-using ZALVOTRO.Shared;
+using ZENRETIA2.Shared;
 
 namespace InterfaceService.Services
 {
@@ -63,10 +62,10 @@ namespace InterfaceService.Services
 			return returnValue;
 		}
 
-		public async Task<List<ZALVOTRO.Shared.TournamentStatistics>> GetTournamentStatisticsById(int id)
+		public async Task<List<ZENRETIA2.Shared.TournamentStatistics>> GetTournamentStatisticsById(int id)
 		{
-			var returnValue = new List<ZALVOTRO.Shared.TournamentStatistics>();
-			returnValue = await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<ZALVOTRO.Shared.TournamentStatistics>>($"api/TournamentStatistics/GetTournamentStatisticsById/{id}");
+			var returnValue = new List<ZENRETIA2.Shared.TournamentStatistics>();
+			returnValue = await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<ZENRETIA2.Shared.TournamentStatistics>>($"api/TournamentStatistics/GetTournamentStatisticsById/{id}");
 			return returnValue;
 		}
 	}

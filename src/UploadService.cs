@@ -1,4 +1,3 @@
-using InterfaceService.Interfaces;
 
 namespace InterfaceService.Services
 {

@@ -1,7 +1,6 @@
-using InterfaceService.Interfaces;
 using Microsoft.AspNetCore.Components;
 using System.Net.Http.Json;
-using ZALVOTRO.Shared;
+using ZENRETIA2.Shared;
 
 namespace InterfaceService.Services;
 

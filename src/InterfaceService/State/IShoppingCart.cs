@@ -1,6 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using ZALVOTRO.Shared;
+using ZENRETIA2.Shared;
 
 namespace InterfaceService.State
 {

@@ -6,7 +6,6 @@ using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.AspNetCore.Components.Authorization;
 using Microsoft.AspNetCore.Components;
-using ZENRETIA2.Shared.ResponseModel;
 
 namespace InterfaceService.State
 {

@@ -1,0 +1,246 @@
+// Shared models of the site: what the client library sends and reads back.
+namespace ZENRETIA2.Shared;
+
+public class AccountDeckModel { }
+
+public class AuthUserInfo
+{
+    public string Email { get; set; }
+    public string Role { get; set; }
+}
+
+public class AzureBlob
+{
+    public string Url { get; set; }
+    public byte[] ImageData { get; set; }
+    public string ContentType { get; set; }
+}
+
+public class BanListInfo
+{
+    public string Name { get; set; }
+    public string Value { get; set; }
+}
+
+public class BanlistHistory { }
+
+public class BanlistHistoryRequest { }
+
+public class BlogCategory { }
+
+public class BlogComment { }
+
+public class BlogPost { }
+
+public class BlogPostDetails { }
+
+public class BlogRightNavModel { }
+
+public class BlogTag { }
+
+public class Box { }
+
+public class BoxDetailsPageModel { }
+
+public class BoxType { }
+
+public class BreakDownPageModel { }
+
+public class Card
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Desc { get; set; }
+}
+
+public class CardBanlistModel { }
+
+public class CardDetailModel { }
+
+public class CardStatisticRecord { }
+
+public class CardSuggestion { }
+
+public class Cart { }
+
+public class Character { }
+
+public class CharacterDetailsModel { }
+
+public class CharacterSkill { }
+
+public class Combo
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Content { get; set; }
+    public string Archetype { get; set; }
+    public string Gameplay { get; set; }
+    public int DeckId { get; set; }
+    public string CustomUserId { get; set; }
+    public bool IsBreakDown { get; set; }
+}
+
+public class Competitor { }
+
+public class ContactForm
+{
+    public string Subject { get; set; }
+    public string Email { get; set; }
+    public string FirstName { get; set; }
+    public string LastName { get; set; }
+    public string Message { get; set; }
+}
+
+public class CustomUser
+{
+    public string Email { get; set; }
+}
+
+public class CustomUserProfile { }
+
+public class Deck
+{
+    public int Id { get; set; }
+}
+
+public class DeckArchetype
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public int GamePlayTypeId { get; set; }
+    public bool IsSpecial { get; set; }
+}
+
+public class DeckPackBoxModel { }
+
+public class DeckTournamentsStatistics { }
+
+public class DoubleReplaceWordModel { }
+
+public class Duelist { }
+
+public class EntityComment
+{
+    public string Content { get; set; }
+    public string CustomUserId { get; set; }
+    public int EntityId { get; set; }
+    public string Entity { get; set; }
+}
+
+public class FileResultModel { }
+
+public class GameplayType
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Slug { get; set; }
+    public int SortOrder { get; set; }
+    public bool IsShow { get; set; }
+    public bool IsFeature { get; set; }
+}
+
+public class GetPostModel { }
+
+public class GetRoles { }
+
+public class GetUserRoles { }
+
+public class Guide { }
+
+public class GuideCard { }
+
+public class GuideDetailsModel { }
+
+public class GuideTopic
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Slug { get; set; }
+    public int GameplayTypeId { get; set; }
+    public string Archetype { get; set; }
+    public int DeckId { get; set; }
+    public string CustomUserId { get; set; }
+    public int View { get; set; }
+}
+
+public class LeaderBoard { }
+
+public class ManageBoxModel { }
+
+public class ManageCardModel { }
+
+public class MenuSelection
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Url { get; set; }
+    public int GameplayTypeId { get; set; }
+    public bool IsHot { get; set; }
+}
+
+public class QARulling { }
+
+public class RegisterTeamTournamentModel { }
+
+public class RegisterTournamentModel { }
+
+public class ReplaceWordModel { }
+
+public class SelectDropDown
+{
+    public string Name { get; set; }
+    public string Value { get; set; }
+    public int Id { get; set; }
+}
+
+public class ShortBanlist { }
+
+public class SkillDetailsModel { }
+
+public class StatisticsCard
+{
+    public string Name { get; set; }
+    public int Count { get; set; }
+}
+
+public class StatisticsSkill { }
+
+public class Tier { }
+
+public class TierlistHistory { }
+
+public class TournamentBanlist { }
+
+public class TournamentDeck { }
+
+public class TournamentDeckModel { }
+
+public class TournamentDetailsPage { }
+
+public class TournamentRequest { }
+
+public class TournamentStatistics { }
+
+public class TournamentTeamAndDuelistModel { }
+
+public class Tournaments { }
+
+public class TournamentsType { }
+
+public class TrackingNumber
+{
+    public string Value { get; set; }
+}
+
+public class TranslateGuide { }
+
+public class VideoGameplay { }
+
+public class VoteRequest { }
+
+public class VoteView { }
+
+public class VoteViewRequest { }
+
+public class World { }
