@@ -11,6 +11,7 @@ public class AuthUserInfo
 
 public class AzureBlob
 {
+    public int Id { get; set; }
     public string Url { get; set; }
     public byte[] ImageData { get; set; }
     public string ContentType { get; set; }

@@ -46,6 +46,7 @@ public static class SiteWiring
         services.AddScoped<IAnonymousHttpClient, AnonymousHttpClient>();
         services.AddScoped<IAuthenticatedHttpClient, BlazorWASMAuthenticatedHttpClient>();
         services.AddScoped<IAuthenticationStateProvider, BlazorAuthenticationStateProvider>();
+        services.AddScoped<IPersistentComponentState, BlazorPersistentComponentState>();
         services.AddScoped<ILocalStorage, LocalStorage>();
         services.AddScoped<IPrerenderService, PrerenderService>();
         services.AddScoped<IClipboardService, ClipboardService>();

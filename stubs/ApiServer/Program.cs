@@ -13,6 +13,7 @@ app.UseGrpcWeb(new GrpcWebOptions { DefaultEnabled = true });
 var store = app.Services.GetRequiredService<Store>();
 
 app.MapGameplay(store);
+app.MapImage(store);
 
 app.Run();
 

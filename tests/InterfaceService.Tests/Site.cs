@@ -1,5 +1,8 @@
+using System.Net;
 using ApiServer;
 using Example;
+using Microsoft.AspNetCore.Hosting.Server;
+using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
@@ -20,10 +23,28 @@ public sealed class Site : IDisposable
     public WebApplicationFactory<Program> Factory { get; } = new();
     public ServiceProvider Services { get; }
 
-    public Site(string page = "http://localhost/home")
+    /// <summary>
+    /// The server runs in memory, or with loopback on a real port of 127.0.0.1 for code that makes
+    /// its own HttpClient; the page is the server's /home unless one is given.
+    /// </summary>
+    public Site(bool loopback = false, string page = null)
     {
-        Environment.SetEnvironmentVariable("_currentUrl", page);
-        Services = new ServiceCollection().AddInterfaceService(Factory.Server.BaseAddress, () => Factory.Server.CreateHandler()).BuildServiceProvider();
+        Uri server;
+        Func<HttpMessageHandler> handler;
+        if (loopback)
+        {
+            Factory.UseKestrel(options => options.Listen(IPAddress.Loopback, 0));
+            Factory.StartServer();
+            server = new Uri(Factory.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/");
+            handler = () => new HttpClientHandler();
+        }
+        else
+        {
+            server = Factory.Server.BaseAddress;
+            handler = () => Factory.Server.CreateHandler();
+        }
+        Environment.SetEnvironmentVariable("_currentUrl", page ?? new Uri(server, "home").ToString());
+        Services = new ServiceCollection().AddInterfaceService(server, handler).BuildServiceProvider();
     }
 
     public Store Store => Factory.Services.GetRequiredService<Store>();
