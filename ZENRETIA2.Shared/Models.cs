@@ -23,9 +23,20 @@ public class BanListInfo
     public string Value { get; set; }
 }
 
-public class BanlistHistory { }
+public class BanlistHistory
+{
+    public int Id { get; set; }
+    public int ChangeLogId { get; set; }
+    public string CardName { get; set; }
+    public string Status { get; set; }
+}
 
-public class BanlistHistoryRequest { }
+public class BanlistHistoryRequest
+{
+    public int Id { get; set; }
+    public string Gameplay { get; set; }
+    public string Name { get; set; }
+}
 
 public class BlogCategory { }
 
@@ -52,15 +63,33 @@ public class Card
     public int Id { get; set; }
     public string Name { get; set; }
     public string Desc { get; set; }
+    public string Archetype { get; set; }
+    public int BoxId { get; set; }
+    public int Views { get; set; }
+    public string EnglishDesc { get; set; }
+    public string BanList { get; set; }
+    public string DuelLinksBanList { get; set; }
+    public string MasterDuelBanList { get; set; }
 }
 
-public class CardBanlistModel { }
+public class CardBanlistModel
+{
+    public int ChangeLogId { get; set; }
+    public List<BanlistHistory> BanlistHistories { get; set; }
+}
 
-public class CardDetailModel { }
+public class CardDetailModel
+{
+    public Card Card { get; set; }
+}
 
 public class CardStatisticRecord { }
 
-public class CardSuggestion { }
+public class CardSuggestion
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+}
 
 public class Cart { }
 
@@ -117,7 +146,12 @@ public class DeckPackBoxModel { }
 
 public class DeckTournamentsStatistics { }
 
-public class DoubleReplaceWordModel { }
+public class DoubleReplaceWordModel
+{
+    public string EnglishWord { get; set; }
+    public string OldWord { get; set; }
+    public string NewWord { get; set; }
+}
 
 public class Duelist { }
 
@@ -169,7 +203,10 @@ public class LeaderBoard { }
 
 public class ManageBoxModel { }
 
-public class ManageCardModel { }
+public class ManageCardModel
+{
+    public List<Card> Cards { get; set; }
+}
 
 public class MenuSelection
 {
@@ -180,13 +217,23 @@ public class MenuSelection
     public bool IsHot { get; set; }
 }
 
-public class QARulling { }
+public class QARulling
+{
+    public int Id { get; set; }
+    public int CardId { get; set; }
+    public string CardName { get; set; }
+    public string Content { get; set; }
+}
 
 public class RegisterTeamTournamentModel { }
 
 public class RegisterTournamentModel { }
 
-public class ReplaceWordModel { }
+public class ReplaceWordModel
+{
+    public string OldWord { get; set; }
+    public string NewWord { get; set; }
+}
 
 public class SelectDropDown
 {
@@ -195,7 +242,11 @@ public class SelectDropDown
     public int Id { get; set; }
 }
 
-public class ShortBanlist { }
+public class ShortBanlist
+{
+    public string CardName { get; set; }
+    public string Status { get; set; }
+}
 
 public class SkillDetailsModel { }
 
@@ -211,7 +262,12 @@ public class Tier { }
 
 public class TierlistHistory { }
 
-public class TournamentBanlist { }
+public class TournamentBanlist
+{
+    public int Id { get; set; }
+    public int TournamentId { get; set; }
+    public List<Card> Cards { get; set; }
+}
 
 public class TournamentDeck { }
 

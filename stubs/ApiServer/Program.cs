@@ -14,6 +14,9 @@ var store = app.Services.GetRequiredService<Store>();
 
 app.MapGameplay(store);
 app.MapImage(store);
+app.MapCard(store);
+app.MapBanlistHistory(store);
+app.MapTournament(store);
 
 app.Run();
 

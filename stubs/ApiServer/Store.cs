@@ -40,6 +40,19 @@ public class Store
     }
 
     /// <summary>
+    /// Keeps an item that has no Id (a message, a report).
+    /// </summary>
+    public T Keep<T>(T item, string name = null)
+    {
+        var list = Of<T>(name);
+        lock (list)
+        {
+            list.Add(item);
+        }
+        return item;
+    }
+
+    /// <summary>
     /// Replaces the stored item of the same Id; 404 when there is none.
     /// </summary>
     public IResult Edit<T>(T item, string name = null)
