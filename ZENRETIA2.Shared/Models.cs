@@ -1,7 +1,10 @@
 // Shared models of the site: what the client library sends and reads back.
 namespace ZENRETIA2.Shared;
 
-public class AccountDeckModel { }
+public class AccountDeckModel
+{
+    public List<Deck> Decks { get; set; }
+}
 
 public class AuthUserInfo
 {
@@ -132,6 +135,17 @@ public class CustomUserProfile { }
 public class Deck
 {
     public int Id { get; set; }
+    public string Name { get; set; }
+    public string CustomUserId { get; set; }
+    public int GameplayTypeId { get; set; }
+    public string Archetype { get; set; }
+    public string Skill { get; set; }
+    public string Character { get; set; }
+    public int GuideId { get; set; }
+    public int TournamentId { get; set; }
+    public List<Card> Cards { get; set; }
+    public List<Card> ExtraCards { get; set; }
+    public List<Card> SideCards { get; set; }
 }
 
 public class DeckArchetype
@@ -144,7 +158,11 @@ public class DeckArchetype
 
 public class DeckPackBoxModel { }
 
-public class DeckTournamentsStatistics { }
+public class DeckTournamentsStatistics
+{
+    public string Archetype { get; set; }
+    public int Count { get; set; }
+}
 
 public class DoubleReplaceWordModel
 {
@@ -269,7 +287,11 @@ public class TournamentBanlist
     public List<Card> Cards { get; set; }
 }
 
-public class TournamentDeck { }
+public class TournamentDeck
+{
+    public int TournamentId { get; set; }
+    public Deck Deck { get; set; }
+}
 
 public class TournamentDeckModel { }
 

@@ -192,10 +192,6 @@ namespace InterfaceService.Services
                 throw new Exception(ex.Message, ex);
             }
         }
-        /// <summary>
-        /// IsInclude is not read, and no request is sent. The method always returns an empty list
-        /// after preparing the client.
-        /// </summary>
         public async Task<List<Deck>> GetAllDeck(bool IsInclude)
         {
             var httpClient = await _authenticatedHttpClient.CreateClient();
@@ -205,7 +201,7 @@ namespace InterfaceService.Services
                 Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
                 httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
             }
-
+            Decks = await httpClient.GetFromJsonAsync<List<Deck>>($"api/Deck/GetAllDeck/{IsInclude}");
             return Decks;
         }
 

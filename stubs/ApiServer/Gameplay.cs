@@ -17,6 +17,14 @@ public static class GameplayArea
         return store.Find<GameplayType>(g => string.Equals(g.Slug, slugOrName, StringComparison.OrdinalIgnoreCase) || string.Equals(g.Name, slugOrName, StringComparison.OrdinalIgnoreCase));
     }
 
+    /// <summary>
+    /// The gameplay id is the one of the gameplay named by slug or name.
+    /// </summary>
+    public static bool IsGameplay(this Store store, int gameplayTypeId, string slugOrName)
+    {
+        return store.Gameplay(slugOrName)?.Id == gameplayTypeId;
+    }
+
     public static void MapGameplay(this WebApplication app, Store store)
     {
         var api = app.MapGroup("api/Gameplay");

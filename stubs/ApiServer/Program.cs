@@ -17,6 +17,7 @@ app.MapImage(store);
 app.MapCard(store);
 app.MapBanlistHistory(store);
 app.MapTournament(store);
+app.MapDeck(store);
 
 app.Run();
 
