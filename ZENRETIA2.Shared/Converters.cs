@@ -13,12 +13,12 @@ public static class Converters
 {
     public static DeckArchetype ConvertToV1(this DeckArchetypeV2 archetype)
     {
-        return new DeckArchetype { Id = archetype.Id, Name = archetype.Name, GamePlayTypeId = archetype.GamePlayTypeId, IsSpecial = archetype.IsSpecial };
+        return new DeckArchetype { Id = archetype.Id, Name = archetype.Name, GamePlayTypeId = archetype.GamePlayTypeId, IsSpecial = archetype.IsSpecial, IsNoArchetype = archetype.IsNoArchetype };
     }
 
     public static DeckArchetype ConvertToV1(this DeckArchetypeV3 archetype)
     {
-        return new DeckArchetype { Id = archetype.Id, Name = archetype.Name, GamePlayTypeId = archetype.GamePlayTypeId, IsSpecial = archetype.IsSpecial };
+        return new DeckArchetype { Id = archetype.Id, Name = archetype.Name, GamePlayTypeId = archetype.GamePlayTypeId, IsSpecial = archetype.IsSpecial, IsNoArchetype = archetype.IsNoArchetype };
     }
 
     public static List<Card> ConvertToV1(this List<CardV4> cards)
@@ -33,7 +33,7 @@ public static class Converters
 
     public static Combo ConvertToV1(this ComboV2 combo)
     {
-        return new Combo { Id = combo.Id, Name = combo.Name, Content = combo.Content, Archetype = combo.Archetype, Gameplay = combo.Gameplay, DeckId = combo.DeckId, CustomUserId = combo.CustomUserId, IsBreakDown = combo.IsBreakDown };
+        return new Combo { Id = combo.Id, Name = combo.Name, Content = combo.Content, Archetype = combo.Archetype, GameplayTypeId = combo.GameplayTypeId, DeckId = combo.DeckId, CustomUserId = combo.CustomUserId, IsBreakDown = combo.IsBreakDown };
     }
 
     public static List<Combo> ConvertToV1(this List<ComboV2> combos)

@@ -53,13 +53,33 @@ public class BlogRightNavModel { }
 
 public class BlogTag { }
 
-public class Box { }
+public class Box
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public int GameplayTypeId { get; set; }
+    public int BoxTypeId { get; set; }
+    public GameplayType GameplayType { get; set; }
+    public BoxType BoxType { get; set; }
+}
 
-public class BoxDetailsPageModel { }
+public class BoxDetailsPageModel
+{
+    public Box Box { get; set; }
+    public List<Card> Cards { get; set; }
+}
 
-public class BoxType { }
+public class BoxType
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+}
 
-public class BreakDownPageModel { }
+public class BreakDownPageModel
+{
+    public DeckArchetype Archetype { get; set; }
+    public List<Deck> Decks { get; set; }
+}
 
 public class Card
 {
@@ -86,7 +106,11 @@ public class CardDetailModel
     public Card Card { get; set; }
 }
 
-public class CardStatisticRecord { }
+public class CardStatisticRecord
+{
+    public string Name { get; set; }
+    public int Count { get; set; }
+}
 
 public class CardSuggestion
 {
@@ -108,7 +132,7 @@ public class Combo
     public string Name { get; set; }
     public string Content { get; set; }
     public string Archetype { get; set; }
-    public string Gameplay { get; set; }
+    public int GameplayTypeId { get; set; }
     public int DeckId { get; set; }
     public string CustomUserId { get; set; }
     public bool IsBreakDown { get; set; }
@@ -154,9 +178,14 @@ public class DeckArchetype
     public string Name { get; set; }
     public int GamePlayTypeId { get; set; }
     public bool IsSpecial { get; set; }
+    public bool IsNoArchetype { get; set; }
 }
 
-public class DeckPackBoxModel { }
+public class DeckPackBoxModel
+{
+    public Box Box { get; set; }
+    public List<Card> Cards { get; set; }
+}
 
 public class DeckTournamentsStatistics
 {
@@ -219,7 +248,10 @@ public class GuideTopic
 
 public class LeaderBoard { }
 
-public class ManageBoxModel { }
+public class ManageBoxModel
+{
+    public Box Box { get; set; }
+}
 
 public class ManageCardModel
 {
@@ -272,9 +304,14 @@ public class StatisticsCard
 {
     public string Name { get; set; }
     public int Count { get; set; }
+    public string Archetype { get; set; }
 }
 
-public class StatisticsSkill { }
+public class StatisticsSkill
+{
+    public string Name { get; set; }
+    public int Count { get; set; }
+}
 
 public class Tier { }
 

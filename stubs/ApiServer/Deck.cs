@@ -103,4 +103,9 @@ public class CardV4Grpc(Store store) : CardServiceV4.CardServiceV4Base
         var deck = store.Find<Deck>(d => d.Id == request.DeckId) ?? throw new RpcException(new Status(StatusCode.NotFound, $"deck {request.DeckId}"));
         return Task.FromResult(new CardReplyV4 { Cards = { deck.AllCards().Select(c => new CardV4 { Id = c.Id, Name = c.Name ?? "", Desc = c.Desc ?? "" }) } });
     }
+
+    public override Task<StatisticsCardReplyV4> GetStatisticsCardByArchetypeGameplay(RequestStatisticV4 request, ServerCallContext context)
+    {
+        return Task.FromResult(new StatisticsCardReplyV4 { Cards = { store.CardStatistics(request.Archetype, request.Slug).Select(s => new StatisticsCardV4 { Name = s.Name, Count = s.Count }) } });
+    }
 }

@@ -18,6 +18,9 @@ app.MapCard(store);
 app.MapBanlistHistory(store);
 app.MapTournament(store);
 app.MapDeck(store);
+app.MapArchetype(store);
+app.MapBox(store);
+app.MapCombo(store);
 
 app.Run();
 
