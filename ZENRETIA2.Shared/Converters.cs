@@ -63,6 +63,6 @@ public static class Converters
 
     public static IList<GuideTopicV2> ConvertToV2(this List<GuideTopic> topics)
     {
-        return topics.Select(t => new GuideTopicV2 { Id = t.Id, Name = t.Name ?? string.Empty, Slug = t.Slug ?? string.Empty, GameplayTypeId = t.GameplayTypeId, Archetype = t.Archetype ?? string.Empty, DeckId = t.DeckId, CustomUserId = t.CustomUserId ?? string.Empty, View = t.View }).ToList();
+        return topics.Select(t => new GuideTopicV2 { Id = t.Id, Name = t.Name ?? string.Empty, Slug = t.Slug ?? string.Empty, GameplayTypeId = t.GameplayTypeId, Archetype = t.Archetype ?? string.Empty, DeckId = t.DeckId, CustomUserId = t.CustomUserId ?? string.Empty, View = t.View, IsEnglish = t.IsEnglish }).ToList();
     }
 }

@@ -41,17 +41,53 @@ public class BanlistHistoryRequest
     public string Name { get; set; }
 }
 
-public class BlogCategory { }
+public class BlogCategory
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Slug { get; set; }
+}
 
-public class BlogComment { }
+public class BlogComment
+{
+    public int Id { get; set; }
+    public int BlogPostId { get; set; }
+    public string Content { get; set; }
+    public string CustomUserId { get; set; }
+}
 
-public class BlogPost { }
+public class BlogPost
+{
+    public int Id { get; set; }
+    public string Title { get; set; }
+    public string Slug { get; set; }
+    public int CategoryId { get; set; }
+    public string CustomUserId { get; set; }
+    public bool IsProductionReady { get; set; }
+    public int GameplayTypeId { get; set; }
+}
 
-public class BlogPostDetails { }
+public class BlogPostDetails
+{
+    public int Id { get; set; }
+    public int BlogPostId { get; set; }
+    public string Content { get; set; }
+    public string ImageUrl { get; set; }
+    public bool IsEnglish { get; set; }
+}
 
-public class BlogRightNavModel { }
+public class BlogRightNavModel
+{
+    public List<BlogPost> Posts { get; set; }
+    public List<BlogCategory> Categories { get; set; }
+    public List<BlogTag> Tags { get; set; }
+}
 
-public class BlogTag { }
+public class BlogTag
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+}
 
 public class Box
 {
@@ -222,17 +258,36 @@ public class GameplayType
     public bool IsFeature { get; set; }
 }
 
-public class GetPostModel { }
+public class GetPostModel
+{
+    public string UserId { get; set; }
+}
 
 public class GetRoles { }
 
 public class GetUserRoles { }
 
-public class Guide { }
+public class Guide
+{
+    public int Id { get; set; }
+    public int GuideTopicId { get; set; }
+    public string Content { get; set; }
+    public string ImageUrl { get; set; }
+}
 
-public class GuideCard { }
+public class GuideCard
+{
+    public int Id { get; set; }
+    public int GuideId { get; set; }
+    public string CardName { get; set; }
+}
 
-public class GuideDetailsModel { }
+public class GuideDetailsModel
+{
+    public GuideTopic GuideTopic { get; set; }
+    public List<Guide> Guides { get; set; }
+    public List<GuideCard> GuideCards { get; set; }
+}
 
 public class GuideTopic
 {
@@ -244,6 +299,7 @@ public class GuideTopic
     public int DeckId { get; set; }
     public string CustomUserId { get; set; }
     public int View { get; set; }
+    public bool IsEnglish { get; set; }
 }
 
 public class LeaderBoard { }
@@ -265,6 +321,7 @@ public class MenuSelection
     public string Url { get; set; }
     public int GameplayTypeId { get; set; }
     public bool IsHot { get; set; }
+    public GameplayType GameplayType { get; set; }
 }
 
 public class QARulling
@@ -313,9 +370,20 @@ public class StatisticsSkill
     public int Count { get; set; }
 }
 
-public class Tier { }
+public class Tier
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public int GameplayTypeId { get; set; }
+}
 
-public class TierlistHistory { }
+public class TierlistHistory
+{
+    public int Id { get; set; }
+    public string Gameplay { get; set; }
+    public string Name { get; set; }
+    public List<Tier> Tiers { get; set; }
+}
 
 public class TournamentBanlist
 {

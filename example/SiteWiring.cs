@@ -36,7 +36,8 @@ public static class SiteWiring
         services.AddSingleton(new MenuSelectionService.MenuSelectionServiceClient(channel));
 
         services.AddSingleton<IJSRuntime, BrowserJSRuntime>();
-        services.AddSingleton<NavigationManager>(new BrowserNavigationManager(server.ToString(), Environment.GetEnvironmentVariable("_currentUrl")));
+        var page = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+        services.AddSingleton<NavigationManager>(new BrowserNavigationManager(new Uri(page, "/").ToString(), page.ToString()));
         services.AddSingleton<AuthenticationStateProvider>(new BrowserAuthenticationStateProvider());
         services.AddLogging();
         services.AddSingleton<ComponentStatePersistenceManager>();
@@ -82,6 +83,7 @@ public static class SiteWiring
         services.AddScoped<ITournamentService, TournamentService>();
         services.AddScoped<ITournamentStatisticsService, TournamentStatisticsService>();
         services.AddScoped<IUserService, UserService>();
+        services.AddScoped<ISlugService, SlugService>();
         return services;
     }
 }

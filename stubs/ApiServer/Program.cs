@@ -21,6 +21,10 @@ app.MapDeck(store);
 app.MapArchetype(store);
 app.MapBox(store);
 app.MapCombo(store);
+app.MapBlog(store);
+app.MapGuide(store);
+app.MapTier(store);
+app.MapMenu(store);
 
 app.Run();
 
