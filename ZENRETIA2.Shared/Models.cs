@@ -156,11 +156,31 @@ public class CardSuggestion
 
 public class Cart { }
 
-public class Character { }
+public class Character
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public int WorldId { get; set; }
+    public int GameplayTypeId { get; set; }
+    public World World { get; set; }
+    public GameplayType GameplayType { get; set; }
+}
 
-public class CharacterDetailsModel { }
+public class CharacterDetailsModel
+{
+    public Character Character { get; set; }
+    public List<CharacterSkill> Skills { get; set; }
+}
 
-public class CharacterSkill { }
+public class CharacterSkill
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Content { get; set; }
+    public int CharacterId { get; set; }
+    public int GameplayTypeId { get; set; }
+    public bool IsNoSkill { get; set; }
+}
 
 public class Combo
 {
@@ -302,7 +322,11 @@ public class GuideTopic
     public bool IsEnglish { get; set; }
 }
 
-public class LeaderBoard { }
+public class LeaderBoard
+{
+    public string CustomUserId { get; set; }
+    public int Point { get; set; }
+}
 
 public class ManageBoxModel
 {
@@ -355,7 +379,11 @@ public class ShortBanlist
     public string Status { get; set; }
 }
 
-public class SkillDetailsModel { }
+public class SkillDetailsModel
+{
+    public CharacterSkill CharacterSkill { get; set; }
+    public List<Character> Characters { get; set; }
+}
 
 public class StatisticsCard
 {
@@ -417,9 +445,22 @@ public class TrackingNumber
     public string Value { get; set; }
 }
 
-public class TranslateGuide { }
+public class TranslateGuide
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string Content { get; set; }
+}
 
-public class VideoGameplay { }
+public class VideoGameplay
+{
+    public int Id { get; set; }
+    public string Url { get; set; }
+    public string CustomUserId { get; set; }
+    public string Archetype { get; set; }
+    public int GameplayTypeId { get; set; }
+    public int DeckId { get; set; }
+}
 
 public class VoteRequest { }
 
@@ -427,4 +468,10 @@ public class VoteView { }
 
 public class VoteViewRequest { }
 
-public class World { }
+public class World
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public int GameplayTypeId { get; set; }
+    public GameplayType GameplayType { get; set; }
+}

@@ -35,7 +35,7 @@ public static class ArchetypeArea
     public static void MapBox(this WebApplication app, Store store)
     {
         var api = app.MapGroup("api/Box");
-        Box Full(Box box) => box.With(b => (b.GameplayType, b.BoxType) = (store.Find<GameplayType>(g => g.Id == b.GameplayTypeId), store.Find<BoxType>(t => t.Id == b.BoxTypeId)));
+        Box Full(Box box) => box.Copy().With(b => (b.GameplayType, b.BoxType) = (store.Find<GameplayType>(g => g.Id == b.GameplayTypeId), store.Find<BoxType>(t => t.Id == b.BoxTypeId)));
         List<DeckPackBoxModel> Packs(IEnumerable<Deck> decks)
         {
             var cards = decks.SelectMany(d => d.AllCards()).Select(c => store.Find<Card>(s => s.Id == c.Id)).Where(c => c != null).DistinctBy(c => c.Id).ToList();

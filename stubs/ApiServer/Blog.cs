@@ -103,7 +103,7 @@ public static class BlogArea
         api.MapPost("EditMenuSelection", (MenuSelection menu) => store.Edit(menu));
         api.MapPost("DeleteMenuSelection", (MenuSelection menu) => store.Delete(menu));
         api.MapGet("GetAllMenu", () => store.Of<MenuSelection>());
-        api.MapGet("GetAllMenu/{isIncludeGameplay:bool}", (bool isIncludeGameplay) => store.Of<MenuSelection>().Select(m => m.With(x => x.GameplayType = store.Find<GameplayType>(g => g.Id == x.GameplayTypeId))).ToList());
+        api.MapGet("GetAllMenu/{isIncludeGameplay:bool}", (bool isIncludeGameplay) => store.Of<MenuSelection>().Select(m => m.Copy().With(x => x.GameplayType = store.Find<GameplayType>(g => g.Id == x.GameplayTypeId))).ToList());
         api.MapGet("GetMenuByGameplaySlug/{slug}", (string slug) => store.Menus(slug, hot: false));
         api.MapGet("GetHotMenu/{slug}", (string slug) => store.Menus(slug, hot: true));
         app.MapGrpcService<MenuGrpc>();

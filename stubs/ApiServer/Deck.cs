@@ -1,6 +1,7 @@
 // Stand-in server, deck area: api/Deck routes (with YDK/EDO files), a deck's cards (api/Card and
 // the CardServiceV4 rpc), api/TopDeck, and api/PDF, a plain stand-in for the site's PDF renderer.
 using System.Text;
+using System.Text.Json;
 using Grpc.Core;
 using InterfaceService.Services;
 using ZENRETIA2.Shared;
@@ -59,6 +60,11 @@ public static class DeckArea
         app.MapGet("api/PDF/GetPDFByDeckId/{id:int}", (int id) => Deck(id, deck => Results.File(Pdf([[deck.Name, .. Names(deck.Cards), .. Names(deck.ExtraCards), .. Names(deck.SideCards)]]), "application/pdf")));
         app.MapGet("api/PDF/Get2SidePDFByDeckId/{id:int}", (int id) => Deck(id, deck => Results.File(Pdf([[deck.Name, .. Names(deck.Cards)], [deck.Name, .. Names(deck.ExtraCards), .. Names(deck.SideCards)]]), "application/pdf")));
     }
+
+    /// <summary>
+    /// A copy of a stored item, to fill in for one answer without changing the store.
+    /// </summary>
+    public static T Copy<T>(this T item) => JsonSerializer.Deserialize<T>(JsonSerializer.SerializeToUtf8Bytes(item));
 
     public static T With<T>(this T item, Action<T> change)
     {

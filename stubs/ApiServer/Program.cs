@@ -25,6 +25,7 @@ app.MapBlog(store);
 app.MapGuide(store);
 app.MapTier(store);
 app.MapMenu(store);
+app.MapCharacter(store);
 
 app.Run();
 
