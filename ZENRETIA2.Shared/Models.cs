@@ -194,7 +194,14 @@ public class Combo
     public bool IsBreakDown { get; set; }
 }
 
-public class Competitor { }
+public class Competitor
+{
+    public int Id { get; set; }
+    public int TournamentId { get; set; }
+    public string Name { get; set; }
+    public int Rank { get; set; }
+    public int BracketPosition { get; set; }
+}
 
 public class ContactForm
 {
@@ -208,9 +215,18 @@ public class ContactForm
 public class CustomUser
 {
     public string Email { get; set; }
+    public string Id { get; set; }
+    public string UserName { get; set; }
+    public string Role { get; set; }
+    public string Password { get; set; }
+    public int DeckNumber { get; set; }
 }
 
-public class CustomUserProfile { }
+public class CustomUserProfile
+{
+    public CustomUser CustomUser { get; set; }
+    public List<Deck> Decks { get; set; }
+}
 
 public class Deck
 {
@@ -256,7 +272,14 @@ public class DoubleReplaceWordModel
     public string NewWord { get; set; }
 }
 
-public class Duelist { }
+public class Duelist
+{
+    public int Id { get; set; }
+    public int TournamentId { get; set; }
+    public int CompetitorId { get; set; }
+    public string Name { get; set; }
+    public string CustomUserId { get; set; }
+}
 
 public class EntityComment
 {
@@ -283,9 +306,17 @@ public class GetPostModel
     public string UserId { get; set; }
 }
 
-public class GetRoles { }
+public class GetRoles
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+}
 
-public class GetUserRoles { }
+public class GetUserRoles
+{
+    public string UserId { get; set; }
+    public string RoleName { get; set; }
+}
 
 public class Guide
 {
@@ -356,9 +387,19 @@ public class QARulling
     public string Content { get; set; }
 }
 
-public class RegisterTeamTournamentModel { }
+public class RegisterTeamTournamentModel
+{
+    public int TournamentId { get; set; }
+    public string TeamName { get; set; }
+    public List<string> CustomUserIds { get; set; }
+}
 
-public class RegisterTournamentModel { }
+public class RegisterTournamentModel
+{
+    public int TournamentId { get; set; }
+    public string CustomUserId { get; set; }
+    public string Name { get; set; }
+}
 
 public class ReplaceWordModel
 {
@@ -426,19 +467,57 @@ public class TournamentDeck
     public Deck Deck { get; set; }
 }
 
-public class TournamentDeckModel { }
+public class TournamentDeckModel
+{
+    public Tournaments Tournament { get; set; }
+    public List<Duelist> Duelists { get; set; }
+}
 
-public class TournamentDetailsPage { }
+public class TournamentDetailsPage
+{
+    public Tournaments Tournament { get; set; }
+    public List<Competitor> Competitors { get; set; }
+    public List<Duelist> Duelists { get; set; }
+}
 
-public class TournamentRequest { }
+public class TournamentRequest
+{
+    public int TournamentId { get; set; }
+}
 
-public class TournamentStatistics { }
+public class TournamentStatistics
+{
+    public int Id { get; set; }
+    public int TournamentId { get; set; }
+    public string Archetype { get; set; }
+    public int Count { get; set; }
+    public double Percent { get; set; }
+}
 
-public class TournamentTeamAndDuelistModel { }
+public class TournamentTeamAndDuelistModel
+{
+    public List<Competitor> Competitors { get; set; }
+    public List<Duelist> Duelists { get; set; }
+}
 
-public class Tournaments { }
+public class Tournaments
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public int TournamentsTypeId { get; set; }
+    public string CustomUserId { get; set; }
+    public int GameplayTypeId { get; set; }
+    public bool IsActive { get; set; }
+    public List<Competitor> Competitors { get; set; }
+}
 
-public class TournamentsType { }
+public class TournamentsType
+{
+    public int Id { get; set; }
+    public string Name { get; set; }
+    public string CustomUserId { get; set; }
+    public int GameplayTypeId { get; set; }
+}
 
 public class TrackingNumber
 {
@@ -462,11 +541,24 @@ public class VideoGameplay
     public int DeckId { get; set; }
 }
 
-public class VoteRequest { }
+public class VoteRequest
+{
+    public int TournamentId { get; set; }
+    public int CompetitorId { get; set; }
+    public string CustomUserId { get; set; }
+}
 
-public class VoteView { }
+public class VoteView
+{
+    public int CompetitorId { get; set; }
+    public string Name { get; set; }
+    public int Count { get; set; }
+}
 
-public class VoteViewRequest { }
+public class VoteViewRequest
+{
+    public int TournamentId { get; set; }
+}
 
 public class World
 {

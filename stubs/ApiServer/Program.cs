@@ -26,6 +26,7 @@ app.MapGuide(store);
 app.MapTier(store);
 app.MapMenu(store);
 app.MapCharacter(store);
+app.MapUser(store);
 
 app.Run();
 
