@@ -6,13 +6,6 @@ namespace InterfaceService.Tests;
 
 public class ArchetypeTests
 {
-    private static async Task<Site> SpeedDuel()
-    {
-        var site = new Site();
-        await site.Get<IGameplayService>().AddGameplay(new GameplayType { Name = "Speed Duel", Slug = "speed-duel" });
-        return site;
-    }
-
     private static async Task<IArchetypeService> Archetypes(Site site)
     {
         var archetypes = site.Get<IArchetypeService>();
@@ -27,7 +20,7 @@ public class ArchetypeTests
     [Fact]
     public async Task ArchetypeLookupsAndAdmin()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var archetypes = await Archetypes(site);
         await site.Get<IDeckService>().AddDeck(new Deck { Name = "White Dragons", GameplayTypeId = 1, Archetype = "Blue-Eyes" });
 
@@ -58,7 +51,7 @@ public class ArchetypeTests
     [Fact]
     public async Task ArchetypeCaches()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var archetypes = await Archetypes(site);
         Assert.Equal(2, (await archetypes.GetArchetypeByGameplayId(1)).Count);
         Assert.Equal(3, (await archetypes.GetAllArchetypeByGameplaySlug("speed-duel")).Count);
@@ -79,7 +72,7 @@ public class ArchetypeTests
     [Fact]
     public async Task Boxes()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var boxes = site.Get<IBoxService>();
         await boxes.AddBoxType(new BoxType { Name = "Booster" });
         await boxes.AddBoxType(new BoxType { Name = "Structure" });
@@ -126,7 +119,7 @@ public class ArchetypeTests
     [Fact]
     public async Task Combos()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var combos = site.Get<IComboService>();
         Assert.Equal(1, (await combos.SaveCombo(new Combo { Name = "Summon", Archetype = "Blue-Eyes", GameplayTypeId = 1, DeckId = 1, CustomUserId = "kaiba", IsBreakDown = true })).Id);
         Assert.Equal(2, (await combos.SaveCombo(new Combo { Name = "Fusion", Archetype = "Blue-Eyes", GameplayTypeId = 1, DeckId = 2, CustomUserId = "kaiba" })).Id);
@@ -162,7 +155,7 @@ public class ArchetypeTests
     [Fact]
     public async Task CardStatistics()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var decks = site.Get<IDeckService>();
         await decks.AddDeck(new Deck { GameplayTypeId = 1, Archetype = "Blue-Eyes", Skill = "Destiny Draw", Cards = [new() { Name = "Blue-Eyes White Dragon" }, new() { Name = "Blue-Eyes White Dragon" }, new() { Name = "Polymerization" }] });
         await decks.AddDeck(new Deck { GameplayTypeId = 1, Archetype = "Blue-Eyes", Skill = "Destiny Draw", Cards = [new() { Name = "Blue-Eyes White Dragon" }] });

@@ -5,13 +5,6 @@ namespace InterfaceService.Tests;
 
 public class BlogTests
 {
-    private static async Task<Site> SpeedDuel()
-    {
-        var site = new Site();
-        await site.Get<IGameplayService>().AddGameplay(new GameplayType { Name = "Speed Duel", Slug = "speed-duel" });
-        return site;
-    }
-
     private static IEnumerable<string> Titles(IEnumerable<BlogPost> posts) => posts.Select(p => p.Title);
 
     [Fact]
@@ -84,7 +77,7 @@ public class BlogTests
     [Fact]
     public async Task Guides()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var guides = site.Get<IGuideService>();
         await guides.AddGuideTopic(new GuideTopic { Name = "Blue-Eyes basics", GameplayTypeId = 1, Archetype = "Blue-Eyes", DeckId = 4, CustomUserId = "kaiba" });
         await guides.AddGuideTopic(new GuideTopic { Name = "Toon tricks", GameplayTypeId = 1, Archetype = "Toons", CustomUserId = "pegasus", IsEnglish = true });
@@ -149,7 +142,7 @@ public class BlogTests
     [Fact]
     public async Task Tiers()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var tiers = site.Get<ITierService>();
         await tiers.AddTier(new Tier { Name = "Tier 1", GameplayTypeId = 1 });
         await tiers.AddTier(new Tier { Name = "Tier 2", GameplayTypeId = 1 });
@@ -175,7 +168,7 @@ public class BlogTests
     [Fact]
     public async Task Menus()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var menus = site.Get<IMenuService>();
         await menus.AddMenuSelection(new MenuSelection { Name = "Decks", Url = "/decks", GameplayTypeId = 1, IsHot = true });
         await menus.AddMenuSelection(new MenuSelection { Name = "Cards", Url = "/cards", GameplayTypeId = 1 });
@@ -196,7 +189,7 @@ public class BlogTests
     [Fact]
     public async Task Slugs()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var slugs = site.Get<ISlugService>();
         Assert.Equal("doi-hinh-rong-xanh-mat-trang", slugs.URLFriendly("Đội hình: Rồng Xanh - Mắt Trắng!"));
         Assert.Equal("blue-eyes-deck-2024", slugs.URLFriendly("  Blue-Eyes   deck (2024) "));

@@ -6,19 +6,12 @@ namespace InterfaceService.Tests;
 
 public class CharacterTests
 {
-    private static async Task<Site> SpeedDuel()
-    {
-        var site = new Site();
-        await site.Get<IGameplayService>().AddGameplay(new GameplayType { Name = "Speed Duel", Slug = "speed-duel" });
-        return site;
-    }
-
     private static IEnumerable<string> Names(IEnumerable<Character> characters) => characters.Select(c => c.Name);
 
     [Fact]
     public async Task CharactersAndSkills()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         await site.Get<IWorldService>().AddWorld(new World { Name = "Duel Monsters", GameplayTypeId = 1 });
         var characters = site.Get<ICharacterService>();
         await characters.AddCharacter(new Character { Name = "Yugi", WorldId = 1, GameplayTypeId = 1 });
@@ -71,7 +64,7 @@ public class CharacterTests
     [Fact]
     public async Task Worlds()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var worlds = site.Get<IWorldService>();
         await worlds.AddWorld(new World { Name = "Duel Monsters", GameplayTypeId = 1 });
         await worlds.AddWorld(new World { Name = "Arc-V", GameplayTypeId = 2 });
@@ -86,7 +79,7 @@ public class CharacterTests
     [Fact]
     public async Task GameplayVideos()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var videos = site.Get<IVideoGameplayService>();
         for (var i = 1; i <= 4; i++)
         {
@@ -125,7 +118,7 @@ public class CharacterTests
     [Fact]
     public async Task LeaderBoards()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         await site.Get<IGameplayService>().AddGameplay(new GameplayType { Name = "Rush Duel", Slug = "rush-duel" });
         var decks = site.Get<IDeckService>();
         foreach (var (user, gameplay) in new[] { ("joey", 1), ("kaiba", 2), ("kaiba", 2), ("yugi", 1), ("yugi", 1), ("yugi", 2) })

@@ -10,7 +10,6 @@ public class DeckTests
 
     private static async Task<IDeckService> Decks(Site site)
     {
-        await site.Get<IGameplayService>().AddGameplay(new GameplayType { Name = "Speed Duel", Slug = "speed-duel" });
         var decks = site.Get<IDeckService>();
         Assert.Equal(1, await decks.AddDeck(new Deck
         {
@@ -29,7 +28,7 @@ public class DeckTests
     [Fact]
     public async Task DeckStorageAndSearch()
     {
-        using var site = new Site();
+        using var site = await Site.SpeedDuel();
         var decks = await Decks(site);
         Assert.Equal([1, 2, 3], Ids(await decks.GetAllDeck(true)));
         Assert.Equal("Magician Deck", (await decks.GetDeckById(1)).Name);
@@ -91,7 +90,7 @@ public class DeckTests
     [Fact]
     public async Task DeckFilesAndPdfs()
     {
-        using var site = new Site();
+        using var site = await Site.SpeedDuel();
         var decks = await Decks(site);
         foreach (var file in new[] { await decks.DownloadYDKDeck(1), await decks.DownloadEDODeck(1) })
         {
@@ -112,7 +111,7 @@ public class DeckTests
     [Fact]
     public async Task CardsOfADeck()
     {
-        using var site = new Site();
+        using var site = await Site.SpeedDuel();
         await Decks(site);
         var cards = site.Get<ICardService>();
         Assert.Equal(["Dark Magician", "Dark Magician Girl", "Dark Paladin", "Kuriboh"], (await cards.GetListCardByDeckId(1)).Select(c => c.Name));
@@ -125,7 +124,7 @@ public class DeckTests
     [Fact]
     public async Task TopDecks()
     {
-        using var site = new Site();
+        using var site = await Site.SpeedDuel();
         var decks = await Decks(site);
         await decks.AddDeckTournamentTool(new TournamentDeck { TournamentId = 9, Deck = new Deck { Name = "Cup Dragons", GameplayTypeId = 1, Archetype = "Blue-Eyes" } });
         site.Store.Add(new DeckArchetype { Name = "Magician" });

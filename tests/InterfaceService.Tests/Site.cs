@@ -1,6 +1,7 @@
 using System.Net;
 using ApiServer;
 using Example;
+using InterfaceService.Services;
 using Microsoft.AspNetCore.Hosting.Server;
 using Microsoft.AspNetCore.Hosting.Server.Features;
 using Microsoft.AspNetCore.Http;
@@ -8,6 +9,7 @@ using Microsoft.AspNetCore.Mvc.Testing;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.JSInterop;
 using Stubs.Browser;
+using ZENRETIA2.Shared;
 
 // The tests set _currentUrl, a process-wide variable, so none runs beside another.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -45,6 +47,16 @@ public sealed class Site : IDisposable
         }
         Environment.SetEnvironmentVariable("_currentUrl", page ?? new Uri(server, "home").ToString());
         Services = new ServiceCollection().AddInterfaceService(server, handler).BuildServiceProvider();
+    }
+
+    /// <summary>
+    /// A site whose server holds one gameplay: Speed Duel, Id 1, slug speed-duel.
+    /// </summary>
+    public static async Task<Site> SpeedDuel()
+    {
+        var site = new Site();
+        await site.Get<IGameplayService>().AddGameplay(new GameplayType { Name = "Speed Duel", Slug = "speed-duel" });
+        return site;
     }
 
     public Store Store => Factory.Services.GetRequiredService<Store>();

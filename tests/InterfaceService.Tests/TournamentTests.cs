@@ -5,13 +5,6 @@ namespace InterfaceService.Tests;
 
 public class TournamentTests
 {
-    private static async Task<Site> SpeedDuel()
-    {
-        var site = new Site();
-        await site.Get<IGameplayService>().AddGameplay(new GameplayType { Name = "Speed Duel", Slug = "speed-duel" });
-        return site;
-    }
-
     private static async Task<ITournamentService> Tournaments(Site site)
     {
         var tournaments = site.Get<ITournamentService>();
@@ -28,7 +21,7 @@ public class TournamentTests
     [Fact]
     public async Task TournamentsRegistrationBracketAndVotes()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var tournaments = await Tournaments(site);
         Assert.Equal(2, (await tournaments.GetAllTournamentsType()).Count);
         Assert.Equal("Monthly", (await tournaments.GetTournamentTypeById(2)).Name);
@@ -103,7 +96,7 @@ public class TournamentTests
     [Fact]
     public async Task TournamentStatistics()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         await Tournaments(site);
         var decks = site.Get<IDeckService>();
         foreach (var archetype in new[] { "Blue-Eyes", "Dark Magician", "Blue-Eyes" })
@@ -124,7 +117,7 @@ public class TournamentTests
     [Fact]
     public async Task Users()
     {
-        using var site = await SpeedDuel();
+        using var site = await Site.SpeedDuel();
         var users = site.Get<IUserService>();
         var id = await users.AddCustomUser(new CustomUser { Email = "yugi@site.example", UserName = "Yugi", Role = "Admin" });
         Assert.True(Guid.TryParse(id, out var guid));
