@@ -23,12 +23,12 @@ public static class Converters
 
     public static List<Card> ConvertToV1(this List<CardV4> cards)
     {
-        return cards.Select(c => new Card { Id = c.Id, Name = c.Name, Desc = c.Desc }).ToList();
+        return cards.Select(c => new Card { Id = c.Id, Name = c.Name, Desc = c.Desc, Views = c.Views, Archetype = c.Archetype, BoxId = c.BoxId, EnglishDesc = c.EnglishDesc, BanList = c.BanList, DuelLinksBanList = c.DuelLinksBanList, MasterDuelBanList = c.MasterDuelBanList }).ToList();
     }
 
     public static List<StatisticsCard> ConvertToV1(this List<StatisticsCardV4> cards)
     {
-        return cards.Select(c => new StatisticsCard { Name = c.Name, Count = c.Count }).ToList();
+        return cards.Select(c => new StatisticsCard { Name = c.Name, Count = c.Count, Archetype = c.Archetype }).ToList();
     }
 
     public static Combo ConvertToV1(this ComboV2 combo)

@@ -1,5 +1,6 @@
 using InterfaceService.Services;
 using Microsoft.Extensions.DependencyInjection;
+using Stubs.Browser;
 using ZENRETIA2.Shared;
 
 namespace Example;
@@ -13,10 +14,11 @@ public static class Program
     public static async Task Main(string[] args)
     {
         var server = new Uri(args.Length > 0 ? args[0] : "http://127.0.0.1:5080/");
-        // The site sets _currentUrl to the page's address; a bare root would make the library's
-        // base-address fallback throw.
+        // The site sets _currentUrl to the page's address; with a bare root the HTTP clients catch
+        // their base-address error and fall back to the live site's address, so every call would
+        // silently go there.
         Environment.SetEnvironmentVariable("_currentUrl", new Uri(server, "home").ToString());
-        using var provider = new ServiceCollection().AddInterfaceService(server, () => new HttpClientHandler()).BuildServiceProvider();
+        using var provider = new ServiceCollection().AddInterfaceService(server, () => new BrowserNetworkHandler(server)).BuildServiceProvider();
         var gameplay = provider.GetRequiredService<IGameplayService>();
 
         await gameplay.AddGameplay(new GameplayType { Name = "Speed Duel", Slug = "speed-duel", SortOrder = 2, IsShow = true });

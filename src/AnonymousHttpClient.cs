@@ -57,7 +57,7 @@ namespace InterfaceService.Services
                 }
                 client.BaseAddress = originalstring;
             }
-            // On a non-mobile selrorel page the base address is replaced with the mobile root; the
+            // On a mobile selrorel page the base address is replaced with the mobile root; the
             // trailing slash keeps relative paths under /mobile/.
             if (!NavigationManager.Uri.IsNotMobile())
             {

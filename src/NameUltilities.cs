@@ -76,9 +76,11 @@ public static class NameUltilities
     {
         if (string.IsNullOrEmpty(s))
             return string.Empty;
-        // Returns the text after the last "giải ". If it is missing, LastIndexOf gives -1 and the
-        // start becomes 4, so the first four characters are cut.
-        var result = s.Substring(s.LastIndexOf("giải ") + 5);
+        // Returns the text after the last "giải "; a title without it has no tournament name.
+        var index = s.LastIndexOf("giải ");
+        if (index < 0)
+            return string.Empty;
+        var result = s.Substring(index + 5);
         return result;
     }
     public static string GetDeckTitleWithOutTournament(this string s)
@@ -86,6 +88,8 @@ public static class NameUltilities
         if (string.IsNullOrEmpty(s))
             return string.Empty;
         var nameOfTournament = s.GetTournamentName();
+        if (string.IsNullOrEmpty(nameOfTournament))
+            return s;
         // Removes every occurrence of the tournament name, not just the trailing one.
         var result = s.Replace(nameOfTournament, string.Empty);
         return result;

@@ -15,8 +15,7 @@ namespace InterfaceService.Services
 
         public Task<FileResultModel> OpenFilePicker()
         {
-            // This returns a null Task rather than a Task holding null.
-            return null;
+            return Task.FromResult<FileResultModel>(null);
         }
     }
 }

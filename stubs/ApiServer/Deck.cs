@@ -53,7 +53,7 @@ public static class DeckArea
         app.MapGrpcService<CardV4Grpc>();
 
         var top = app.MapGroup("api/TopDeck");
-        top.MapGet("GetTopDeckDetailsPageByArchetypeId/{id:int}", (int id) => store.Where<Deck>(d => d.TournamentId > 0 && d.Archetype == store.Find<DeckArchetype>(a => a.Id == id)?.Name));
+        top.MapGet("GetTopDeckDetailsPageByArchetypeId/{id:int}", (int id) => store.Where<Deck>(d => d.TournamentId > 0 && store.Find<DeckArchetype>(a => a.Id == id)?.Name is { } name && d.Archetype == name));
         top.MapGet("GetTopDeckDetailsPageByGameplayAndArchetype/{archetype}/{gameplay}", (string archetype, string gameplay) => Decks(gameplay, d => d.TournamentId > 0 && d.Archetype == archetype));
         top.MapGet("GetTopDeckNew/{gameplay}", (string gameplay) => Decks(gameplay, d => d.TournamentId > 0).OrderByDescending(d => d.Id).ToList());
 
@@ -107,11 +107,11 @@ public class CardV4Grpc(Store store) : CardServiceV4.CardServiceV4Base
     public override Task<CardReplyV4> GetListCardByDeckId(RequestCardDeckV4 request, ServerCallContext context)
     {
         var deck = store.Find<Deck>(d => d.Id == request.DeckId) ?? throw new RpcException(new Status(StatusCode.NotFound, $"deck {request.DeckId}"));
-        return Task.FromResult(new CardReplyV4 { Cards = { deck.AllCards().Select(c => new CardV4 { Id = c.Id, Name = c.Name ?? "", Desc = c.Desc ?? "" }) } });
+        return Task.FromResult(new CardReplyV4 { Cards = { deck.AllCards().Select(c => new CardV4 { Id = c.Id, Name = c.Name ?? "", Desc = c.Desc ?? "", Views = c.Views, Archetype = c.Archetype ?? "", BoxId = c.BoxId, EnglishDesc = c.EnglishDesc ?? "", BanList = c.BanList ?? "", DuelLinksBanList = c.DuelLinksBanList ?? "", MasterDuelBanList = c.MasterDuelBanList ?? "" }) } });
     }
 
     public override Task<StatisticsCardReplyV4> GetStatisticsCardByArchetypeGameplay(RequestStatisticV4 request, ServerCallContext context)
     {
-        return Task.FromResult(new StatisticsCardReplyV4 { Cards = { store.CardStatistics(request.Archetype, request.Slug).Select(s => new StatisticsCardV4 { Name = s.Name, Count = s.Count }) } });
+        return Task.FromResult(new StatisticsCardReplyV4 { Cards = { store.CardStatistics(request.Archetype, request.Slug).Select(s => new StatisticsCardV4 { Name = s.Name, Count = s.Count, Archetype = s.Archetype ?? "" }) } });
     }
 }

@@ -11,8 +11,12 @@ public static class ImageArea
         api.MapGet("GetBlogImageDirectory", () => store.Of<AzureBlob>());
         api.MapPost("UploadImage", (AzureBlob blob, HttpRequest request) =>
         {
+            if (string.IsNullOrEmpty(blob.ContentType))
+            {
+                return Results.BadRequest("An image needs a content type.");
+            }
             store.Add(blob);
-            return blob.Url = $"{request.Scheme}://{request.Host}/storage/Images/{blob.Id}.{blob.ContentType.Split('/').Last()}";
+            return Results.Text(blob.Url = $"{request.Scheme}://{request.Host}/storage/Images/{blob.Id}.{blob.ContentType.Split('/').Last()}");
         });
         api.MapPost("DeleteBlob", (AzureBlob blob) => store.Delete(blob));
         app.MapGet("storage/Images/{id:int}.{extension}", (int id) => store.Find<AzureBlob>(b => b.Id == id) is { } blob ? Results.Bytes(blob.ImageData, blob.ContentType) : Results.NotFound());

@@ -1,12 +1,14 @@
 // Stand-in for the site's database: one in-memory list per stored model, filled only through the
 // stand-in's own routes (or by a test that puts items there).
 using System.Collections;
+using System.Collections.Concurrent;
 
 namespace ApiServer;
 
 public class Store
 {
     private readonly Dictionary<string, IList> _lists = [];
+    private readonly ConcurrentDictionary<string, int> _lastIds = [];
 
     /// <summary>
     /// The list of one model; a name keeps apart two lists of the same model (e.g. Rush cards).
@@ -25,15 +27,15 @@ public class Store
     }
 
     /// <summary>
-    /// Stores the item with the next Id of its list and answers it.
+    /// Stores the item with the next Id of its list and answers it; as a database identity, an Id
+    /// once given is not given again, even when its item is deleted.
     /// </summary>
     public T Add<T>(T item, string name = null)
     {
         var list = Of<T>(name);
         lock (list)
         {
-            var id = typeof(T).GetProperty("Id");
-            id.SetValue(item, list.Count == 0 ? 1 : list.Max(x => (int)id.GetValue(x)) + 1);
+            typeof(T).GetProperty("Id").SetValue(item, _lastIds.AddOrUpdate(name ?? typeof(T).Name, 1, (_, last) => last + 1));
             list.Add(item);
         }
         return item;

@@ -23,6 +23,12 @@ public static class TournamentArea
             store.Of<Competitor>().RemoveAll(c => c.Id == id);
             store.Of<Duelist>().RemoveAll(d => d.CompetitorId == id);
         }
+        // A withdrawn registration keeps its records, no longer in the tournament.
+        void Withdraw(int competitorId)
+        {
+            store.Where<Competitor>(c => c.Id == competitorId).ForEach(c => c.TournamentId = 0);
+            store.Where<Duelist>(d => d.CompetitorId == competitorId).ForEach(d => d.TournamentId = 0);
+        }
         // A registration needs a stored tournament that the users have not joined yet.
         IResult Register(int tournamentId, string name, List<string> userIds)
         {
@@ -56,11 +62,11 @@ public static class TournamentArea
         api.MapPost("AddCompetitor", (Competitor competitor) => store.Add(competitor));
         api.MapPost("EditCompetitor", (Competitor competitor) => store.Edit(competitor));
         api.MapPost("DeleteCompetitor", (Competitor competitor) => store.Delete(competitor));
-        api.MapPost("RemoveRegisterTeam", (Competitor competitor) => RemoveCompetitor(competitor.Id));
+        api.MapPost("RemoveRegisterTeam", (Competitor competitor) => Withdraw(competitor.Id));
         api.MapPost("AddDuelist", (Duelist duelist) => store.Add(duelist));
         api.MapPost("EditDuelist", (Duelist duelist) => store.Edit(duelist));
         api.MapPost("DeleteDuelist", (Duelist duelist) => store.Delete(duelist));
-        api.MapPost("RemoveRegisterDuelist", (Duelist duelist) => store.Delete(duelist));
+        api.MapPost("RemoveRegisterDuelist", (Duelist duelist) => store.Where<Duelist>(d => d.Id == duelist.Id).ForEach(d => d.TournamentId = 0));
         api.MapGet("DeleteAllCompetitorDuelist/{tournamentId:int}", (int tournamentId) => Competitors(tournamentId).ForEach(c => RemoveCompetitor(c.Id)));
         api.MapPost("RegisterTournament", (RegisterTournamentModel model) => Register(model.TournamentId, model.Name, [model.CustomUserId]));
         api.MapPost("RegisterTeamTournament", (RegisterTeamTournamentModel model) => Register(model.TournamentId, model.TeamName, model.CustomUserIds));

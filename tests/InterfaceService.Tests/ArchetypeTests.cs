@@ -163,7 +163,7 @@ public class ArchetypeTests
         var statistics = site.Get<IStatisticsService>();
 
         Assert.Equal([("Blue-Eyes White Dragon", 2), ("Polymerization", 2)], (await statistics.GetRankingCardByGameplay("speed-duel")).Select(r => (r.Name, r.Count)));
-        Assert.Equal([("Blue-Eyes White Dragon", 2), ("Polymerization", 1)], (await statistics.GetStatisticsCardByArchetypeGameplay("Blue-Eyes", "speed-duel")).Select(s => (s.Name, s.Count)));
+        Assert.Equal([("Blue-Eyes White Dragon", 2, "Blue-Eyes"), ("Polymerization", 1, "Blue-Eyes")], (await statistics.GetStatisticsCardByArchetypeGameplay("Blue-Eyes", "speed-duel")).Select(s => (s.Name, s.Count, s.Archetype)));
         Assert.Equal([("Blue-Eyes", 1), ("Dark Magician", 1)], (await statistics.GetStatisticsCardDetail("Polymerization", "speed-duel")).Select(s => (s.Archetype, s.Count)));
         Assert.Equal([("Destiny Draw", 2)], (await statistics.GetStatisticsSkillByArchetypeGameplay("Blue-Eyes", "speed-duel")).Select(s => (s.Name, s.Count)));
         site.Prerender();

@@ -14,7 +14,7 @@ public class DeckTests
         Assert.Equal(1, await decks.AddDeck(new Deck
         {
             Name = "Magician Deck", GameplayTypeId = 1, Archetype = "Magician", CustomUserId = User, Skill = "Destiny Draw", Character = "Yugi", GuideId = 4,
-            Cards = [new() { Id = 46986414, Name = "Dark Magician" }, new() { Id = 38033121, Name = "Dark Magician Girl" }],
+            Cards = [new() { Id = 46986414, Name = "Dark Magician", Archetype = "Magician", BoxId = 2 }, new() { Id = 38033121, Name = "Dark Magician Girl" }],
             ExtraCards = [new() { Id = 50237654, Name = "Dark Paladin" }],
             SideCards = [new() { Id = 40640057, Name = "Kuriboh" }]
         }));
@@ -114,7 +114,9 @@ public class DeckTests
         using var site = await Site.SpeedDuel();
         await Decks(site);
         var cards = site.Get<ICardService>();
-        Assert.Equal(["Dark Magician", "Dark Magician Girl", "Dark Paladin", "Kuriboh"], (await cards.GetListCardByDeckId(1)).Select(c => c.Name));
+        var deckCards = await cards.GetListCardByDeckId(1);
+        Assert.Equal(["Dark Magician", "Dark Magician Girl", "Dark Paladin", "Kuriboh"], deckCards.Select(c => c.Name));
+        Assert.Equal(("Magician", 2), (deckCards[0].Archetype, deckCards[0].BoxId));
         Assert.Null(await cards.GetListCardByDeckId(99));
         site.Prerender();
         Assert.Equal([46986414, 38033121, 50237654, 40640057], (await cards.GetListCardByDeckId(1)).Select(c => c.Id));

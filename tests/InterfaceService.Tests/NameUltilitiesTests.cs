@@ -27,5 +27,7 @@ public class NameUltilitiesTests
         Assert.Equal("Cup 2024", "Deck Dragon giải Cup 2024".GetTournamentName());
         Assert.Equal("Deck Dragon giải ", "Deck Dragon giải Cup 2024".GetDeckTitleWithOutTournament());
         Assert.Equal(string.Empty, ((string)null).GetTournamentName());
+        Assert.Equal(string.Empty, "Top".GetTournamentName());
+        Assert.Equal("Deck Dragon", "Deck Dragon".GetDeckTitleWithOutTournament());
     }
 }

@@ -61,9 +61,10 @@ public class PlatformTests
         await cart.SendMessage(new Cart());
         var seen = new List<Cart>();
         cart.OnMessage += c => { seen.Add(c); return Task.CompletedTask; };
-        cart.OnMessage += c => { seen.Add(c); return Task.CompletedTask; };
+        cart.OnMessage += async c => { await Task.Delay(100); seen.Add(c); };
         var mine = new Cart();
         await cart.SendMessage(mine);
+        Assert.Equal([mine, mine], seen);
         await cart.RemoveMessage(mine);
         await cart.ClearMessages();
         Assert.Equal([mine, mine, mine, mine, null, null], seen);
@@ -76,7 +77,7 @@ public class PlatformTests
         Assert.Equal("abc", site.Get<IUploadService>().PrepareUrl("a/b/c"));
         Assert.True(await site.Get<IAppService>().IsTheSameVersion());
         Assert.Equal("https://dradanex.com/", site.Get<IAppService>().GetAppDownloadUrl());
-        Assert.Null(site.Get<IPermissionService>().OpenFilePicker());
+        Assert.Null(await site.Get<IPermissionService>().OpenFilePicker());
     }
 
     private class Navigator(IOptions<NavitationServiceOptions> options) : INavigationService

@@ -38,7 +38,7 @@ public sealed class Site : IDisposable
             Factory.UseKestrel(options => options.Listen(IPAddress.Loopback, 0));
             Factory.StartServer();
             server = new Uri(Factory.Services.GetRequiredService<IServer>().Features.Get<IServerAddressesFeature>().Addresses.First() + "/");
-            handler = () => new HttpClientHandler();
+            handler = () => new BrowserNetworkHandler(server);
         }
         else
         {

@@ -18,16 +18,16 @@ namespace InterfaceService.State
         public  event Func<Cart, Task> OnMessage;
         public async Task SendMessage(Cart cart)
         {
-            OnMessage?.Invoke(cart);
+            foreach (Func<Cart, Task> handler in OnMessage?.GetInvocationList() ?? []) await handler(cart);
         }
         public async Task RemoveMessage(Cart cart)
         {
-            OnMessage?.Invoke(cart);
+            foreach (Func<Cart, Task> handler in OnMessage?.GetInvocationList() ?? []) await handler(cart);
         }
         public async Task ClearMessages()
         {
             // Null is the signal for a cleared cart, so handlers must accept a null Cart.
-            OnMessage?.Invoke(null);
+            foreach (Func<Cart, Task> handler in OnMessage?.GetInvocationList() ?? []) await handler(null);
         }
     }
 
