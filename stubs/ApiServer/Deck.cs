@@ -53,7 +53,7 @@ public static class DeckArea
         app.MapGrpcService<CardV4Grpc>();
 
         var top = app.MapGroup("api/TopDeck");
-        top.MapGet("GetTopDeckDetailsPageByArchetypeId/{id:int}", (int id) => store.Where<Deck>(d => d.TournamentId > 0 && store.Find<DeckArchetype>(a => a.Id == id)?.Name is { } name && d.Archetype == name));
+        top.MapGet("GetTopDeckDetailsPageByArchetypeId/{id:int}", (int id) => store.Find<DeckArchetype>(a => a.Id == id)?.Name is { } name ? store.Where<Deck>(d => d.TournamentId > 0 && d.Archetype == name) : []);
         top.MapGet("GetTopDeckDetailsPageByGameplayAndArchetype/{archetype}/{gameplay}", (string archetype, string gameplay) => Decks(gameplay, d => d.TournamentId > 0 && d.Archetype == archetype));
         top.MapGet("GetTopDeckNew/{gameplay}", (string gameplay) => Decks(gameplay, d => d.TournamentId > 0).OrderByDescending(d => d.Id).ToList());
 
