@@ -14,9 +14,8 @@ public static class Program
     public static async Task Main(string[] args)
     {
         var server = new Uri(args.Length > 0 ? args[0] : "http://127.0.0.1:5080/");
-        // The site sets _currentUrl to the page's address; with a bare root the HTTP clients catch
-        // their base-address error and fall back to the live site's address, so every call would
-        // silently go there.
+        // The site sets _currentUrl to the page's address; the HTTP clients take its scheme, host
+        // and port as their base address.
         Environment.SetEnvironmentVariable("_currentUrl", new Uri(server, "home").ToString());
         using var provider = new ServiceCollection().AddInterfaceService(server, () => new BrowserNetworkHandler(server)).BuildServiceProvider();
         var gameplay = provider.GetRequiredService<IGameplayService>();

@@ -43,7 +43,7 @@ namespace InterfaceService.Services
                 {
                     try
                     {
-                        originalstring = new Uri(originalstring.OriginalString.Replace(originalstring.LocalPath, string.Empty));
+                        originalstring = new Uri(originalstring.GetLeftPart(UriPartial.Authority));
                     }
                     catch (UriFormatException)
                     {

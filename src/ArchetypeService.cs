@@ -184,7 +184,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var originalstring = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(originalstring.OriginalString.Replace(originalstring.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(originalstring.GetLeftPart(UriPartial.Authority));
             }
 
             return await client.GetFromJsonAsync<DeckArchetype>($"api/Archetype/GetArchetypeByName/{name}");
@@ -202,7 +202,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var originalstring = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(originalstring.OriginalString.Replace(originalstring.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(originalstring.GetLeftPart(UriPartial.Authority));
             }
 
             return await client.GetFromJsonAsync<List<DeckArchetype>>($"api/Archetype/GetAllArchetypeNotSpecial/{IsInclude}");
@@ -215,7 +215,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var originalstring = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(originalstring.OriginalString.Replace(originalstring.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(originalstring.GetLeftPart(UriPartial.Authority));
             }
 
             return await client.GetFromJsonAsync<List<DeckArchetype>>($"api/Archetype/GetAllArchetype/{IsInclude}");
@@ -228,7 +228,7 @@ namespace InterfaceService.Services
                 if (client.BaseAddress == null)
                 {
                     var originalstring = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    client.BaseAddress = new Uri(originalstring.OriginalString.Replace(originalstring.LocalPath, string.Empty));
+                    client.BaseAddress = new Uri(originalstring.GetLeftPart(UriPartial.Authority));
                 }
                 // The response status is not checked, so a server rejection looks like success to
                 // the caller.
@@ -238,6 +238,7 @@ namespace InterfaceService.Services
             catch (Exception EX)
             {
                 var message = EX.Message;
+                throw;
             }
         }
         public async Task EditDeckArchetype(DeckArchetype DeckArchetype)
@@ -248,7 +249,7 @@ namespace InterfaceService.Services
                 if (client.BaseAddress == null)
                 {
                     var originalstring = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    client.BaseAddress = new Uri(originalstring.OriginalString.Replace(originalstring.LocalPath, string.Empty));
+                    client.BaseAddress = new Uri(originalstring.GetLeftPart(UriPartial.Authority));
                 }
                 await client.PostAsJsonAsync("api/Archetype/EditDeckArchetype", DeckArchetype);
 
@@ -256,6 +257,7 @@ namespace InterfaceService.Services
             catch (Exception EX)
             {
                 var message = EX.Message;
+                throw;
             }
         }
         public async Task DeleteDeckArchetype(DeckArchetype DeckArchetype)
@@ -266,7 +268,7 @@ namespace InterfaceService.Services
                 if (client.BaseAddress == null)
                 {
                     var originalstring = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    client.BaseAddress = new Uri(originalstring.OriginalString.Replace(originalstring.LocalPath, string.Empty));
+                    client.BaseAddress = new Uri(originalstring.GetLeftPart(UriPartial.Authority));
                 }
                 await client.PostAsJsonAsync("api/Archetype/DeleteDeckArchetype", DeckArchetype);
 
@@ -274,6 +276,7 @@ namespace InterfaceService.Services
             catch (Exception EX)
             {
                 var message = EX.Message;
+                throw;
             }
         }
         public async Task<DeckArchetype> GetNoArchetypeByGameplaySlug(string slug)
@@ -283,7 +286,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var originalstring = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(originalstring.OriginalString.Replace(originalstring.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(originalstring.GetLeftPart(UriPartial.Authority));
             }
 
             return await client.GetFromJsonAsync<DeckArchetype>($"api/Archetype/GetNoArchetypeByGameplaySlug/{slug}");

@@ -42,7 +42,7 @@ namespace InterfaceService.Services
                     s.OriginalString != "https://duelsite.example/")
                     try
                     {
-                        s = new Uri(s.OriginalString.Replace(s.LocalPath, string.Empty));
+                        s = new Uri(s.GetLeftPart(UriPartial.Authority));
 
                     }
                     catch (UriFormatException ex) {
@@ -56,8 +56,9 @@ namespace InterfaceService.Services
 
             }
             // Runs on every call, not only the first, so the mobile base address replaces whatever
-            // was set earlier.
-            if (!NavigationManager.Uri.IsNotMobile() && NavigationManager.Uri.IsSelroRel())
+            // was set earlier, unless the client has it already: once a client has sent a request,
+            // its base address can no longer be set.
+            if (!NavigationManager.Uri.IsNotMobile() && NavigationManager.Uri.IsSelroRel() && _httpClient.BaseAddress?.OriginalString != "https://duelsite.example/mobile/")
             {
                 _httpClient.BaseAddress = new Uri("https://duelsite.example/mobile/");
             }

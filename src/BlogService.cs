@@ -33,10 +33,10 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
-            // The response is not checked, so a failed post gives the caller no signal.
-            await client.PostAsJsonAsync("api/Blog/CreateNewComment", comment);
+            // A rejected post throws, so the caller learns the comment was not saved.
+            (await client.PostAsJsonAsync("api/Blog/CreateNewComment", comment)).EnsureSuccessStatusCode();
         }
 
         public async Task<List<BlogPost>?> GetAllPost(bool IsInclude, bool IsProductionReady)
@@ -47,7 +47,7 @@ namespace InterfaceService.Services
             if (Client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                Client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                Client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             // The booleans are written into the path as "True"/"False", as bool.ToString gives
             // them.
@@ -79,9 +79,8 @@ namespace InterfaceService.Services
             var Client = _anonymousHttpClient.CreateAnonymousClient();
             var model = new List<BlogPost>();
 
-            // The search text goes into the path without escaping, so reserved characters change
-            // the route.
-            model = await Client.GetFromJsonAsync<List<BlogPost>>("api/Blog/GetBlogPostSearch/" + search);
+            // The search text is escaped, so reserved characters stay in the one path segment.
+            model = await Client.GetFromJsonAsync<List<BlogPost>>("api/Blog/GetBlogPostSearch/" + Uri.EscapeDataString(search));
             return model;
         }
 
@@ -148,7 +147,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/AddBlogPost", BlogPost);
         }
@@ -159,7 +158,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/EditBlogPost", BlogPost);
         }
@@ -170,7 +169,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/DeleteBlogPost", BlogPost);
         }
@@ -181,7 +180,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
 
             await client.PostAsJsonAsync("api/Blog/AddBlogCategory", BlogCategory);
@@ -193,7 +192,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/EditBlogCategory", BlogCategory);
         }
@@ -204,7 +203,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/DeleteBlogCategory", BlogCategory);
         }
@@ -215,7 +214,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/AddBlogTag", BlogTag);
         }
@@ -226,7 +225,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/EditBlogTag", BlogTag);
         }
@@ -237,7 +236,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/DeleteBlogTag", BlogTag);
         }
@@ -249,16 +248,15 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
 
             // A POST is used for this query so the model travels in the body; the result is read
             // from the reply.
             var response = await client.PostAsJsonAsync("api/Blog/GetPostByUserId", GetPostModel);
 
-            // The body is read whatever the status, so an error reply fails in deserialization
-            // rather than at the request.
-            return await response.Content.ReadFromJsonAsync<List<BlogPost>>();
+            // An error reply throws at the request rather than in deserialization.
+            return await response.EnsureSuccessStatusCode().Content.ReadFromJsonAsync<List<BlogPost>>();
         }
 
         public async Task<BlogPost> GetSinglePostById(int Id)
@@ -286,7 +284,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/AddBlogDetails", BlogPostDetails);
         }
@@ -297,7 +295,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/EditBlogDetails", BlogPostDetails);
         }
@@ -308,7 +306,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/DeleteBlogDetails", BlogPostDetails);
         }
@@ -333,19 +331,20 @@ namespace InterfaceService.Services
         public async Task RemoveImage(BlogPostDetails BlogPostDetails)
         {
             HttpClient client = await _authenticatedHttpClient.CreateClient();
-            // Any failure, including a missing "_currentUrl", is caught and discarded, so the
-            // caller never learns whether the image was removed.
+            // Any failure, including a missing "_currentUrl", is caught and thrown again, so the
+            // caller learns the image was not removed.
             try
             {
                 if (client.BaseAddress == null)
                 {
                     var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    client.BaseAddress = new Uri(y.OriginalString.Replace(y.LocalPath, string.Empty));
+                    client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
                 }
                 await client.PostAsJsonAsync("api/Blog/RemoveImage", BlogPostDetails);
             }catch(Exception ex)
             {
                 var message = ex.Message;
+                throw;
             }
         }
 

@@ -42,7 +42,7 @@ namespace InterfaceService.Services
                 // _currentUrl environment variable. If that variable is unset, new Uri receives
                 // null and throws, and the request is never sent.
                 Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // The two box type ids are sent as separate path segments, in the order they are
             // passed.
@@ -57,7 +57,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             result = await client.GetFromJsonAsync<List<Box>>($"api/Box/GetBoxListByGameplayIdAndBoxTypeId/{gameplayId}/{BoxTypeId}");
             return result;
@@ -79,7 +79,7 @@ namespace InterfaceService.Services
         public async Task<List<Box>> GetSearchBox(string name)
         {
             List<Box> result = new List<Box>();
-            result = await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<Box>>("api/Box/GetSearchBox/" + name);
+            result = await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<Box>>("api/Box/GetSearchBox/" + Uri.EscapeDataString(name));
             return result;
         }
         public async Task AddBoxType(BoxType BoxType)
@@ -88,10 +88,10 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // The response is discarded, and a non-success status code completes without an
-            // exception. Unlike the box methods, exceptions here propagate to the caller.
+            // exception. As in the box methods, exceptions here propagate to the caller.
             await client.PostAsJsonAsync("api/Box/AddBoxType", BoxType);
         }
 
@@ -101,7 +101,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Box/EditBoxType", BoxType);
         }
@@ -112,7 +112,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Box/DeleteBoxType", BoxType);
         }
@@ -123,7 +123,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             result = await client.GetFromJsonAsync<List<BoxType>>("api/Box/GetAllBoxType");
             return result;
@@ -162,13 +162,13 @@ namespace InterfaceService.Services
             {
                 // This is the same blocking path as the deck-id lookup. Any HTTP or JSON exception
                 // comes out of GetResult unwrapped, just as it would from the await branch.
-                result = Task.Run(() => tempClient.GetFromJsonAsync<List<DeckPackBoxModel>>("api/Box/GetPackBoxModelByArchetypeGameplay/" + archetype + "/" + gameplay)).GetAwaiter().GetResult();
+                result = Task.Run(() => tempClient.GetFromJsonAsync<List<DeckPackBoxModel>>("api/Box/GetPackBoxModelByArchetypeGameplay/" + Uri.EscapeDataString(archetype) + "/" + Uri.EscapeDataString(gameplay))).GetAwaiter().GetResult();
             }
             else
             {
-                // Archetype and gameplay become two path segments in that order, and neither is
-                // escaped. An empty archetype produces a double slash in the path.
-                result = await tempClient.GetFromJsonAsync<List<DeckPackBoxModel>>("api/Box/GetPackBoxModelByArchetypeGameplay/" + archetype + "/" + gameplay);
+                // Archetype and gameplay become two escaped path segments in that order. An empty
+                // archetype produces a double slash in the path.
+                result = await tempClient.GetFromJsonAsync<List<DeckPackBoxModel>>("api/Box/GetPackBoxModelByArchetypeGameplay/" + Uri.EscapeDataString(archetype) + "/" + Uri.EscapeDataString(gameplay));
             }
             return result;
         }
@@ -179,7 +179,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             result = await client.GetFromJsonAsync<List<Box>>("api/Box/GetAllBox");
             return result;
@@ -191,7 +191,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             result = await client.GetFromJsonAsync<List<Box>>("api/Box/GetAllBoxIncludeGameplayAndBoxType");
             return result;
@@ -205,11 +205,10 @@ namespace InterfaceService.Services
                 if (client.BaseAddress == null)
                 {
                     Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                    client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
                 }
                 // Any exception raised here, or while building the base address, is caught below
-                // and not rethrown. The caller sees the add as complete either way. A failure
-                // inside CreateClient happens before the try, so it still propagates.
+                // and thrown again, as is a failure inside CreateClient, before the try.
                 await client.PostAsJsonAsync("api/Box/AddBox", ManageBoxModel);
             }
             catch (Exception ex)
@@ -217,6 +216,7 @@ namespace InterfaceService.Services
                 string errorMessage;
 
                 errorMessage = ex.Message;
+                throw;
 
             }
         }
@@ -229,7 +229,7 @@ namespace InterfaceService.Services
                 if (client.BaseAddress == null)
                 {
                     Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                    client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
                 }
                 await client.PostAsJsonAsync("api/Box/EditBox", ManageBoxModel);
             }
@@ -238,6 +238,7 @@ namespace InterfaceService.Services
                 string errorMessage;
 
                 errorMessage = ex.Message;
+                throw;
 
             }
         }
@@ -250,7 +251,7 @@ namespace InterfaceService.Services
                 if (client.BaseAddress == null)
                 {
                     Uri uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                    client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
                 }
                 // PostAsJsonAsync does not throw for a non-success status code, and the response
                 // is not inspected. Only transport or serialization failures reach the catch.
@@ -261,6 +262,7 @@ namespace InterfaceService.Services
                 string errorMessage;
 
                 errorMessage = ex.Message;
+                throw;
 
             }
         }

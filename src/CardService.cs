@@ -171,7 +171,7 @@ namespace InterfaceService.Services
                 // _currentUrl environment variable. If the variable is unset or not an absolute
                 // URI, the Uri constructor throws.
                 Uri _uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(_uri.OriginalString.Replace(_uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(_uri.GetLeftPart(UriPartial.Authority));
             }
             // The POST result is not checked, so a rejected request completes without an error.
             await client.PostAsJsonAsync("api/Card/ReplaceSingleWord", replaceWord);
@@ -182,7 +182,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri _uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(_uri.OriginalString.Replace(_uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(_uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Card/ReplaceWordUsingEnglish", replaceWord);
         }
@@ -205,7 +205,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri _uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(_uri.OriginalString.Replace(_uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(_uri.GetLeftPart(UriPartial.Authority));
             }
             // Any failure leaves the freshly constructed ManageCardModel in place, so callers
             // always receive an object, never null.
@@ -226,7 +226,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri _uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(_uri.OriginalString.Replace(_uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(_uri.GetLeftPart(UriPartial.Authority));
             }
             // The same base-address fallback applies before every authenticated POST in this
             // class.
@@ -238,7 +238,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri _uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(_uri.OriginalString.Replace(_uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(_uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Card/AddNewRushCard", card);
         }
@@ -248,7 +248,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri _uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(_uri.OriginalString.Replace(_uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(_uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Card/UpdateCard", card);
         }
@@ -258,7 +258,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri _uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(_uri.OriginalString.Replace(_uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(_uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Card/UpdateRushCard", card);
         }
@@ -268,7 +268,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress == null)
             {
                 Uri _uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(_uri.OriginalString.Replace(_uri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(_uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Card/AddNewCardSuggestion", cardCardSuggestion);
         }

@@ -40,14 +40,12 @@ namespace InterfaceService.Services
         public async Task<CharacterDetailsModel> GetSingleCharacterByName(string name)
         {
 			var returnValue = new CharacterDetailsModel();
-            // The name is appended without escaping, so a name with '/' or '?' reaches a different
-            // route or query.
-            return await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<CharacterDetailsModel>("api/Character/GetSingleCharacterByName/" + name);
+            return await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<CharacterDetailsModel>("api/Character/GetSingleCharacterByName/" + Uri.EscapeDataString(name));
         }
         public async Task<SkillDetailsModel> GetCharacterSkillPageByName(string name)
         {
             var returnValue = new SkillDetailsModel();
-            return await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<SkillDetailsModel>("api/Character/GetCharacterSkillPageByName/" + name);
+            return await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<SkillDetailsModel>("api/Character/GetCharacterSkillPageByName/" + Uri.EscapeDataString(name));
         }
         public async Task<CharacterSkill> GetCharacterSkillById(int Id)
 		{
@@ -57,12 +55,12 @@ namespace InterfaceService.Services
         public async Task<List<CharacterSkill>> GetSearchCharacterSkill(string name)
         {
 			var returnValue = new List<CharacterSkill>();
-            return await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<CharacterSkill>>("api/Character/GetSearchCharacterSkill/" + name);
+            return await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<CharacterSkill>>("api/Character/GetSearchCharacterSkill/" + Uri.EscapeDataString(name));
 		}
         public async Task<List<Character>> GetSearchCharacter(string name)
         {
             var returnValue = new List<Character>();
-            return await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<Character>>("api/Character/GetSearchCharacter/" + name);
+            return await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<Character>>("api/Character/GetSearchCharacter/" + Uri.EscapeDataString(name));
         }
         /// <summary>
         /// The flag is written into the route as "True" or "False", the form bool.ToString
@@ -79,7 +77,7 @@ namespace InterfaceService.Services
                 // The null-forgiving operator only hides the warning. If the variable is unset,
                 // new Uri throws ArgumentNullException.
                 var uri = new Uri(System.Environment.GetEnvironmentVariable("_currentUrl")!);
-                var urlWithPrefix = uri.OriginalString.Replace(uri.LocalPath, string.Empty);
+                var urlWithPrefix = uri.GetLeftPart(UriPartial.Authority);
 
                 authenticatedHttpClient.BaseAddress = new Uri(urlWithPrefix);
             }
@@ -95,7 +93,7 @@ namespace InterfaceService.Services
             if (authenticatedHttpClient.BaseAddress == null)
             {
                 var uri = new Uri(System.Environment.GetEnvironmentVariable("_currentUrl")!);
-                var urlWithPrefix = uri.OriginalString.Replace(uri.LocalPath, string.Empty);
+                var urlWithPrefix = uri.GetLeftPart(UriPartial.Authority);
                 authenticatedHttpClient.BaseAddress = new Uri(urlWithPrefix);
             }
             return await authenticatedHttpClient.GetFromJsonAsync<List<CharacterSkill>>($"api/Character/GetAllCharacterSkill/{IsInclude}");
@@ -109,7 +107,7 @@ namespace InterfaceService.Services
                 if (authenticatedHttpClient.BaseAddress == null)
                 {
                     var uri = new Uri(System.Environment.GetEnvironmentVariable("_currentUrl")!);
-                    var urlWithPrefix = uri.OriginalString.Replace(uri.LocalPath, string.Empty);
+                    var urlWithPrefix = uri.GetLeftPart(UriPartial.Authority);
 
                     authenticatedHttpClient.BaseAddress = new Uri(urlWithPrefix);
 
@@ -120,6 +118,7 @@ namespace InterfaceService.Services
             catch (Exception ex)
             {
                 var errorMessage = ex.Message;
+                throw;
             }
         }
         //Update
@@ -131,7 +130,7 @@ namespace InterfaceService.Services
                 if (authenticatedHttpClient.BaseAddress == null)
                 {
                     var uri = new Uri(System.Environment.GetEnvironmentVariable("_currentUrl")!);
-                    var urlWithPrefix = uri.OriginalString.Replace(uri.LocalPath, string.Empty);
+                    var urlWithPrefix = uri.GetLeftPart(UriPartial.Authority);
 
                     authenticatedHttpClient.BaseAddress = new Uri(urlWithPrefix);
 
@@ -144,6 +143,7 @@ namespace InterfaceService.Services
 
 
                 var errorMessage = ex.Message;
+                throw;
             }
         }
         //Delete
@@ -155,7 +155,7 @@ namespace InterfaceService.Services
                 if (authenticatedHttpClient.BaseAddress == null)
                 {
                     var uri = new Uri(System.Environment.GetEnvironmentVariable("_currentUrl")!);
-                    var urlWithPrefix = uri.OriginalString.Replace(uri.LocalPath, string.Empty);
+                    var urlWithPrefix = uri.GetLeftPart(UriPartial.Authority);
 
                     authenticatedHttpClient.BaseAddress = new Uri(urlWithPrefix);
 
@@ -168,11 +168,12 @@ namespace InterfaceService.Services
 
 
                 var errorMessage = ex.Message;
+                throw;
             }
         }
 
         /// <summary>
-        /// Failures are caught and not rethrown, and the status code is ignored.
+        /// Failures are caught and thrown again, and the status code is ignored.
         /// </summary>
         public async Task AddCharacterSkill(CharacterSkill CharacterSkill)
         {
@@ -182,7 +183,7 @@ namespace InterfaceService.Services
                 if (authenticatedHttpClient.BaseAddress == null)
                 {
                     var uri = new Uri(System.Environment.GetEnvironmentVariable("_currentUrl")!);
-                    var urlWithPrefix = uri.OriginalString.Replace(uri.LocalPath, string.Empty);
+                    var urlWithPrefix = uri.GetLeftPart(UriPartial.Authority);
 
                     authenticatedHttpClient.BaseAddress = new Uri(urlWithPrefix);
 
@@ -195,6 +196,7 @@ namespace InterfaceService.Services
 
 
                 var errorMessage = ex.Message;
+                throw;
             }
         }
         public async Task EditCharacterSkill(CharacterSkill CharacterSkill)
@@ -205,7 +207,7 @@ namespace InterfaceService.Services
                 if (authenticatedHttpClient.BaseAddress == null)
                 {
                     var uri = new Uri(System.Environment.GetEnvironmentVariable("_currentUrl")!);
-                    var urlWithPrefix = uri.OriginalString.Replace(uri.LocalPath, string.Empty);
+                    var urlWithPrefix = uri.GetLeftPart(UriPartial.Authority);
 
                     authenticatedHttpClient.BaseAddress = new Uri(urlWithPrefix);
 
@@ -218,10 +220,11 @@ namespace InterfaceService.Services
 
 
                 var errorMessage = ex.Message;
+                throw;
             }
         }
         /// <summary>
-        /// This is a POST with the whole skill as the body. Failures are caught and not rethrown.
+        /// This is a POST with the whole skill as the body. Failures are caught and thrown again.
         /// </summary>
         public async Task DeleteCharacterSkill(CharacterSkill CharacterSkill)
         {
@@ -231,7 +234,7 @@ namespace InterfaceService.Services
                 if (authenticatedHttpClient.BaseAddress == null)
                 {
                     var uri = new Uri(System.Environment.GetEnvironmentVariable("_currentUrl")!);
-                    var urlWithPrefix = uri.OriginalString.Replace(uri.LocalPath, string.Empty);
+                    var urlWithPrefix = uri.GetLeftPart(UriPartial.Authority);
 
                     authenticatedHttpClient.BaseAddress = new Uri(urlWithPrefix);
 
@@ -244,12 +247,13 @@ namespace InterfaceService.Services
 
 
                 var errorMessage = ex.Message;
+                throw;
             }
         }
 
         /// <summary>
-        /// Unlike the methods above, there is no try/catch here, so setup and network exceptions
-        /// reach the caller. The status code is still ignored.
+        /// There is no try/catch here; setup and network exceptions reach the caller, as above.
+        /// The status code is still ignored.
         /// </summary>
         public async Task ReplaceCharacterSkillSingleWord(ReplaceWordModel ReplaceWordModel)
         {
@@ -258,7 +262,7 @@ namespace InterfaceService.Services
             if (authenticatedHttpClient.BaseAddress == null)
             {
                 var uri = new Uri(System.Environment.GetEnvironmentVariable("_currentUrl")!);
-                var urlWithPrefix = uri.OriginalString.Replace(uri.LocalPath, string.Empty);
+                var urlWithPrefix = uri.GetLeftPart(UriPartial.Authority);
 
                 authenticatedHttpClient.BaseAddress = new Uri(urlWithPrefix);
 

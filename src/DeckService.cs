@@ -41,10 +41,7 @@ namespace InterfaceService.Services
                 if (httpClient.BaseAddress == null) //if null, then exception Thrown
                 {
                     Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    // Replace removes every occurrence of LocalPath in the string, not only the
-                    // trailing one. A path of "/" therefore also strips the slashes after the
-                    // scheme.
-                    httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
+                    httpClient.BaseAddress = new Uri(baseUri.GetLeftPart(UriPartial.Authority));
                 }
 
                 // A non-success status is not an error here. The method then returns 0, so callers
@@ -82,7 +79,7 @@ namespace InterfaceService.Services
                 if (httpClient.BaseAddress == null) //if null, then exception Thrown
                 {
                     Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
+                    httpClient.BaseAddress = new Uri(baseUri.GetLeftPart(UriPartial.Authority));
                 }
 
                 var result = await httpClient.PostAsJsonAsync("api/Deck/AddDeckTournamentTool", tournamentDeck);
@@ -110,7 +107,7 @@ namespace InterfaceService.Services
                 if (httpClient.BaseAddress == null) //if null, then exception Thrown
                 {
                     Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
+                    httpClient.BaseAddress = new Uri(baseUri.GetLeftPart(UriPartial.Authority));
                 }
 
                 var result = await httpClient.PostAsJsonAsync("api/Deck/EditDeckTournamentTool", tournamentDeck);
@@ -159,12 +156,12 @@ namespace InterfaceService.Services
                 if (httpClient.BaseAddress == null) //if null, then exception Thrown
                 {
                     Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
+                    httpClient.BaseAddress = new Uri(baseUri.GetLeftPart(UriPartial.Authority));
                 }
 
-                // The response is discarded, so a rejected delete is silent. Only transport or
-                // setup failures reach the caller.
-                _ = await httpClient.PostAsJsonAsync("api/Deck/DeleteDeck", Deck);
+                // A rejected delete throws, wrapped by the catch below, as transport or setup
+                // failures do.
+                (await httpClient.PostAsJsonAsync("api/Deck/DeleteDeck", Deck)).EnsureSuccessStatusCode();
             }
             catch (Exception ex)
             {
@@ -181,11 +178,11 @@ namespace InterfaceService.Services
                 if (httpClient.BaseAddress == null) //if null, then exception Thrown
                 {
                     Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
+                    httpClient.BaseAddress = new Uri(baseUri.GetLeftPart(UriPartial.Authority));
                 }
 
-                // The response is discarded, so a rejected edit goes unnoticed by the caller.
-                _ = await httpClient.PostAsJsonAsync("api/Deck/EditDeck", Deck);
+                // A rejected edit throws, wrapped by the catch below.
+                (await httpClient.PostAsJsonAsync("api/Deck/EditDeck", Deck)).EnsureSuccessStatusCode();
             }
             catch (Exception ex)
             {
@@ -199,7 +196,7 @@ namespace InterfaceService.Services
             if (httpClient.BaseAddress == null) //if null, then exception Thrown
             {
                 Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
+                httpClient.BaseAddress = new Uri(baseUri.GetLeftPart(UriPartial.Authority));
             }
             Decks = await httpClient.GetFromJsonAsync<List<Deck>>($"api/Deck/GetAllDeck/{IsInclude}");
             return Decks;
@@ -238,7 +235,7 @@ namespace InterfaceService.Services
                 if (httpClient.BaseAddress == null) //if null, then exception Thrown
                 {
                     Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
+                    httpClient.BaseAddress = new Uri(baseUri.GetLeftPart(UriPartial.Authority));
                 }
 
                 // userId is appended without escaping, so characters such as "/" or "?" change the
@@ -280,7 +277,7 @@ namespace InterfaceService.Services
             if (httpClient.BaseAddress == null) //if null, then exception Thrown
             {
                 Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
+                httpClient.BaseAddress = new Uri(baseUri.GetLeftPart(UriPartial.Authority));
             }
             
             Deck = await httpClient.GetFromJsonAsync<AccountDeckModel>($"api/Deck/GetReUseTournamentDeckByUserIdAndGameplay/" + userId + "/" + gameplay);
@@ -543,7 +540,7 @@ namespace InterfaceService.Services
             var httpClient = _anonymousHttpClient.CreateAnonymousClient();
             // The whole file is buffered in memory. The copy is synchronous, so it blocks until
             // the response stream is fully read.
-            var file = await httpClient.GetStreamAsync($"api/Deck/DownloadYDKDeck/{deckId}");
+            using var file = await httpClient.GetStreamAsync($"api/Deck/DownloadYDKDeck/{deckId}");
             MemoryStream ms = new MemoryStream();
             file.CopyTo(ms);
             var bytes = ms.ToArray();
@@ -554,7 +551,7 @@ namespace InterfaceService.Services
         public async Task<byte[]> DownloadEDODeck(int deckId)
         {
             var httpClient = _anonymousHttpClient.CreateAnonymousClient();
-            var file = await httpClient.GetStreamAsync($"api/Deck/DownloadEDODeck/{deckId}");
+            using var file = await httpClient.GetStreamAsync($"api/Deck/DownloadEDODeck/{deckId}");
             MemoryStream ms = new MemoryStream();
             file.CopyTo(ms);
             var bytes = ms.ToArray();
@@ -575,7 +572,7 @@ namespace InterfaceService.Services
                 if (httpClient.BaseAddress == null) //if null, then exception Thrown
                 {
                     Uri baseUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    httpClient.BaseAddress = new Uri(baseUri.OriginalString.Replace(baseUri.LocalPath, String.Empty));
+                    httpClient.BaseAddress = new Uri(baseUri.GetLeftPart(UriPartial.Authority));
                 }
 
                 Decks = await httpClient.GetFromJsonAsync<List<Deck>>($"api/Deck/GetDeckUserProfile/{userId}");

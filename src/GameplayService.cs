@@ -47,7 +47,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress is null)
             {
                 var currentUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(currentUri.OriginalString.Replace(currentUri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(currentUri.GetLeftPart(UriPartial.Authority));
             }
             // The response is not inspected, so a failed status code does not throw here.
             await client.PostAsJsonAsync("api/Gameplay/AddGameplay", game);
@@ -59,7 +59,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress is null)
             {
                 var currentUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(currentUri.OriginalString.Replace(currentUri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(currentUri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Gameplay/EditGameplay", game);
         }
@@ -70,7 +70,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress is null)
             {
                 var currentUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(currentUri.OriginalString.Replace(currentUri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(currentUri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Gameplay/DeleteGameplay", game);
         }
@@ -82,7 +82,7 @@ namespace InterfaceService.Services
             if (client.BaseAddress is null)
             {
                 var currentUri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(currentUri.OriginalString.Replace(currentUri.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(currentUri.GetLeftPart(UriPartial.Authority));
             }
             var resultReturn = await client.GetFromJsonAsync<List<GameplayType>>("api/Gameplay/GetAllGamePlay");
             // The server order is not relied on. The list is sorted by SortOrder ascending, and
@@ -129,13 +129,14 @@ namespace InterfaceService.Services
                 else
                 {
                     // A cached value that cannot be read back returns an empty GameplayTypeV2
-                    // rather than throwing, and the entry is left unchanged.
+                    // rather than throwing, and the entry is removed so the next call refetches it.
                     try
                     {
                         returnValue = await _localStorage.GetItem<GameplayTypeV2>(key).ConfigureAwait(false);
                     }
                     catch (Exception)
                     {
+                        await _localStorage.RemoveItem(key, hour);
                         return returnValue;
                     }
                 }

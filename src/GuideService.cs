@@ -152,7 +152,7 @@ namespace InterfaceService.Services
             if (_httpClient.BaseAddress == null)
             {
                 var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
             }
 
             if (_prerenderService.IsPrerendering())
@@ -206,7 +206,7 @@ namespace InterfaceService.Services
             if (_httpClient.BaseAddress == null)
             {
                 var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
             }
             var returnValue = new GuideDetailsModel();
 
@@ -247,7 +247,7 @@ namespace InterfaceService.Services
             if (_httpClient.BaseAddress is null)
             {
                 var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, String.Empty));
+                _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
 
             }
             var returnValue = new List<GuideTopic>();
@@ -257,20 +257,20 @@ namespace InterfaceService.Services
 
 
         /// <summary>
-        /// The name goes into the path without encoding, and an empty name produces a request to
+        /// The name goes into the path escaped, and an empty name produces a request to
         /// "api/Guide/GetSearchGuide/".
         /// </summary>
         public async Task<List<GuideTopic>> GetSearchGuide(string name)
         {
             var returnValue = new List<GuideTopic>();
             var client = _anonymousHttpClient.CreateAnonymousClient();
-            return await client.GetFromJsonAsync<List<GuideTopic>>("api/Guide/GetSearchGuide/" + name);
+            return await client.GetFromJsonAsync<List<GuideTopic>>("api/Guide/GetSearchGuide/" + Uri.EscapeDataString(name));
         }
 
         /// <summary>
-        /// Every exception, including a missing "_currentUrl", is caught and discarded, so the
-        /// caller cannot tell the post failed. The response status is not checked either. The Edit,
-        /// Delete, Guide and GuideCard writes below behave the same way.
+        /// Every exception, including a missing "_currentUrl", is caught and thrown again, so the
+        /// caller can tell the post failed. The response status is not checked. The Edit, Delete,
+        /// Guide and GuideCard writes below behave the same way.
         /// </summary>
         public async Task AddGuideTopic(GuideTopic GuideTopic)
         {
@@ -280,13 +280,14 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<GuideTopic>("api/Guide/AddGuideTopic", GuideTopic);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
         }
         public async Task EditGuideTopic(GuideTopic GuideTopic)
@@ -297,13 +298,14 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<GuideTopic>("api/Guide/EditGuideTopic", GuideTopic);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
         }
         public async Task DeleteGuideTopic(GuideTopic GuideTopic)
@@ -314,13 +316,14 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<GuideTopic>("api/Guide/DeleteGuideTopic", GuideTopic);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
         }
         public async Task AddGuide(Guide Guide)
@@ -331,13 +334,14 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<Guide>("api/Guide/AddGuide", Guide);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
         }
         public async Task EditGuide(Guide Guide)
@@ -348,13 +352,14 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<Guide>("api/Guide/EditGuide", Guide);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
         }
         public async Task DeleteGuide(Guide Guide)
@@ -365,13 +370,14 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<Guide>("api/Guide/DeleteGuide", Guide);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
         }
 
@@ -383,13 +389,14 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<Guide>("api/Guide/RemoveImage", Guide);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
         }
 
@@ -401,13 +408,14 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<GuideCard>("api/Guide/AddGuideCard", GuideCard);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
         }
         public async Task EditGuideCard(GuideCard GuideCard)
@@ -418,13 +426,14 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<GuideCard>("api/Guide/EditGuideCard", GuideCard);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
         }
         public async Task DeleteGuideCard(GuideCard GuideCard)
@@ -435,19 +444,20 @@ namespace InterfaceService.Services
                 if (_httpClient.BaseAddress == null)
                 {
                     var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                    _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
                 }
                 await _httpClient.PostAsJsonAsync<GuideCard>("api/Guide/DeleteGuideCard", GuideCard);
             }
             catch (Exception e)
             {
                 var msg = e.Message;
+                throw;
             }
 
         }
         /// <summary>
-        /// Unlike the writes above, nothing is caught here, so network errors and a missing
-        /// "_currentUrl" reach the caller. The response status is still not checked.
+        /// Nothing is caught here; network errors and a missing "_currentUrl" reach the caller,
+        /// as above. The response status is still not checked.
         /// </summary>
         public async Task ReplaceSingleWord(ReplaceWordModel replaceWord)
         {
@@ -455,7 +465,7 @@ namespace InterfaceService.Services
             if (_httpClient.BaseAddress == null)
             {
                 var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, string.Empty));
+                _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
             }
             await _httpClient.PostAsJsonAsync<ReplaceWordModel>("api/Guide/ReplaceSingleWord", replaceWord);
         }
@@ -467,7 +477,7 @@ namespace InterfaceService.Services
             if (_httpClient.BaseAddress is null)
             {
                 var url = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, String.Empty));
+                _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
 
             }
 

@@ -179,7 +179,7 @@ namespace InterfaceService.Services
             if (_httpClient.BaseAddress is null)
             {
                 var url = new Uri(( Environment.GetEnvironmentVariable( "_currentUrl" ) ));
-                _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, String.Empty));
+                _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
 
             }
             return await _httpClient.GetFromJsonAsync<List<AzureBlob>>("api/Image/GetBlogImageDirectory");
@@ -193,7 +193,7 @@ namespace InterfaceService.Services
             if (_httpClient.BaseAddress is null)
             {
                 var url = new Uri(( Environment.GetEnvironmentVariable( "_currentUrl" )) );
-                _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, String.Empty));
+                _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
 
             }
 
@@ -214,17 +214,17 @@ namespace InterfaceService.Services
             if (_httpClient.BaseAddress is null)
             {
                 var url = new Uri(( Environment.GetEnvironmentVariable( "_currentUrl" )) );
-                _httpClient.BaseAddress = new Uri(url.OriginalString.Replace(url.LocalPath, String.Empty));
+                _httpClient.BaseAddress = new Uri(url.GetLeftPart(UriPartial.Authority));
 
             }
 
             var response = await _httpClient.PostAsJsonAsync("api/Image/DeleteBlob", AzureBlob);
+            response.EnsureSuccessStatusCode();
         }
 
 
         /// <summary>
-        /// The image is fetched with a new HttpClient, outside the authenticated client. The Wait
-        /// blocks the thread until the response arrives.
+        /// The image is fetched with a new HttpClient, outside the authenticated client.
         /// </summary>
         public async Task<AzureBlob> ConvertToByteArray(AzureBlob AzureBlob)
         {
@@ -233,14 +233,14 @@ namespace InterfaceService.Services
             using (HttpClient client = new HttpClient())
             {
                 var respone = client.GetAsync(AzureBlob.Url);
-                respone.Wait();
+                await respone;
                 if (respone.Result.IsSuccessStatusCode)
                 {
                     var body = await respone.Result.Content.ReadAsByteArrayAsync();
-                    // The content type comes from the text after the last dot in the URL. For
-                    // example, "a/b.png" gives "image/png". A query string or a URL with no dot
-                    // yields a wrong value.
-                    var contentType = "image/" + AzureBlob.Url.Split(".").LastOrDefault();
+                    // The content type comes from the text after the last dot in the URL's path.
+                    // For example, "a/b.png?t=1" gives "image/png". A path with no dot yields a
+                    // wrong value.
+                    var contentType = "image/" + new Uri(AzureBlob.Url).AbsolutePath.Split(".").LastOrDefault();
                     returnValue.ImageData = body.ToArray();
                     returnValue.ContentType = contentType;
                 }

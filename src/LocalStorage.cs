@@ -87,10 +87,10 @@ public class LocalStorage : ILocalStorage
         var json = JsonSerializer.Serialize(value);
         try
         {
-            // The timestamp is written before the value; if the second write fails the value stays
-            // absent and GetItemTime reports it stale.
-            await _jSRuntime.InvokeVoidAsync(SetLocalStorage, [keyTimer, jsonTime]).ConfigureAwait(continueOnCapturedContext: false);
+            // The value is written before the timestamp; if the value's write fails the old
+            // timestamp stays, so an old value is not reported fresh.
             await _jSRuntime.InvokeVoidAsync(SetLocalStorage, [key, json]).ConfigureAwait(continueOnCapturedContext: false);
+            await _jSRuntime.InvokeVoidAsync(SetLocalStorage, [keyTimer, jsonTime]).ConfigureAwait(continueOnCapturedContext: false);
         }
         catch (Exception)
         {

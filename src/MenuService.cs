@@ -60,10 +60,10 @@ public class MenuService : IMenuService
         if (client.BaseAddress == null)
         {
             Uri uri = new(Environment.GetEnvironmentVariable("_currentUrl"));
-            client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+            client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
         }
-        // The response is not checked, so a failed add, edit or delete raises no error here.
-        await client.PostAsJsonAsync($"api/Menu/AddMenuSelection", MenuSelection);
+        // A failed add, edit or delete throws here.
+        (await client.PostAsJsonAsync($"api/Menu/AddMenuSelection", MenuSelection)).EnsureSuccessStatusCode();
     }
     public async Task EditMenuSelection(MenuSelection MenuSelection)
     {
@@ -71,9 +71,9 @@ public class MenuService : IMenuService
         if (client.BaseAddress == null)
         {
             Uri uri = new(Environment.GetEnvironmentVariable("_currentUrl"));
-            client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+            client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
         }
-        await client.PostAsJsonAsync($"api/Menu/EditMenuSelection", MenuSelection);
+        (await client.PostAsJsonAsync($"api/Menu/EditMenuSelection", MenuSelection)).EnsureSuccessStatusCode();
     }
     public async Task DeleteMenuSelection(MenuSelection MenuSelection)
     {
@@ -81,9 +81,9 @@ public class MenuService : IMenuService
         if (client.BaseAddress == null)
         {
             Uri uri = new(Environment.GetEnvironmentVariable("_currentUrl"));
-            client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+            client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
         }
-        await client.PostAsJsonAsync($"api/Menu/DeleteMenuSelection", MenuSelection);
+        (await client.PostAsJsonAsync($"api/Menu/DeleteMenuSelection", MenuSelection)).EnsureSuccessStatusCode();
     }
     public async Task<List<MenuSelection>> GetAllMenu(bool IsIncludeGameplay)
     {
@@ -92,7 +92,7 @@ public class MenuService : IMenuService
         if (client.BaseAddress == null)
         {
             Uri uri = new(Environment.GetEnvironmentVariable("_currentUrl"));
-            client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+            client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
         }
         if (IsIncludeGameplay)
         {

@@ -23,7 +23,7 @@ public static class NameUltilities
             return string.Empty;
         StringBuilder sb = new(name);
         // Slash is replaced first; the replacement tokens are themselves made of * and &, so the
-        // order of the reverse steps matters.
+        // reverse steps undo them in the opposite order.
         sb.Replace("/", "***");
         sb.Replace("#", "*&*");
         sb.Replace("?", "&&&");
@@ -40,11 +40,11 @@ public static class NameUltilities
             return string.Empty;
         StringBuilder sb = new(name);
 
-        sb.Replace("***", "/");
-        sb.Replace("*&*", "#");
-        sb.Replace("&&&", "?");
-        sb.Replace("*$dot$*", ".");
         sb.Replace("*&doublequotes&*", "\"");
+        sb.Replace("*$dot$*", ".");
+        sb.Replace("&&&", "?");
+        sb.Replace("*&*", "#");
+        sb.Replace("***", "/");
         return sb.ToString();
     }
     public static string UppercaseFirst(this string s)

@@ -23,7 +23,7 @@ public class PDFService : IPDFService
         if (client.BaseAddress == null)
         {
             Uri uri = new(Environment.GetEnvironmentVariable("_currentUrl"));
-            client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+            client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
         }
         // GetStreamAsync throws on a non-success status, so a missing deck surfaces as an
         // exception.
@@ -42,7 +42,7 @@ public class PDFService : IPDFService
         if (client.BaseAddress == null)
         {
             Uri uri = new(Environment.GetEnvironmentVariable("_currentUrl"));
-            client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+            client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
         }
         // Same flow as the single-side download, using the two-sided endpoint.
         using var result = await client.GetStreamAsync($"api/PDF/Get2SidePDFByDeckId/{deckId}");

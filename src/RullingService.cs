@@ -23,9 +23,7 @@ public class RullingService : IRullingService
     {
         var client = _anonymousHttpClient.CreateAnonymousClient();
 
-        // The request runs on the thread pool and the caller blocks on its result, so this method
-        // never actually awaits.
-        return Task.Run(() => client.GetFromJsonAsync<List<QARulling>>("api/Rulling/GetRullings/" + name)).GetAwaiter().GetResult();
+        return await client.GetFromJsonAsync<List<QARulling>>("api/Rulling/GetRullings/" + name);
     }
 
     public async Task<List<QARulling>> GetRullings(int cardId)
@@ -34,14 +32,14 @@ public class RullingService : IRullingService
 
         // A numeric cardId uses the same route as the name overload, so a name made only of digits
         // reaches the same endpoint.
-        return Task.Run(() => client.GetFromJsonAsync<List<QARulling>>($"api/Rulling/GetRullings/{cardId}")).GetAwaiter().GetResult();
+        return await client.GetFromJsonAsync<List<QARulling>>($"api/Rulling/GetRullings/{cardId}");
     }
 
     public async Task<QARulling> GetSingleRullings(int rullingId)
     {
         var client = _anonymousHttpClient.CreateAnonymousClient();
 
-        return Task.Run(() => client.GetFromJsonAsync<QARulling>($"api/Rulling/GetSingleRullings/{rullingId}")).GetAwaiter().GetResult();
+        return await client.GetFromJsonAsync<QARulling>($"api/Rulling/GetSingleRullings/{rullingId}");
     }
 
     public async Task ReplaceSingleWord(ReplaceWordModel replaceWord)
@@ -50,7 +48,7 @@ public class RullingService : IRullingService
         if (client.BaseAddress == null)
         {
             Uri uri = new(Environment.GetEnvironmentVariable("_currentUrl"));
-            client.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+            client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
         }
         // The response status is ignored.
         await client.PostAsJsonAsync("api/Rulling/ReplaceSingleWord", replaceWord);

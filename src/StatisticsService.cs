@@ -73,9 +73,7 @@ public class StatisticsService(IAnonymousHttpClient anonymousHttpClient,
     {
         List<StatisticsCard> returnResult = [];
         HttpClient client = _anonymousHttpClient.CreateAnonymousClient();
-        // Task.Run(...).GetAwaiter().GetResult() blocks the calling thread until the request
-        // finishes, although the method is declared async.
-        return Task.Run(() => client.GetFromJsonAsync<List<StatisticsCard>>("api/StatisticsCard/GetStatisticsCardDetail/" + CardName + "/" + Gameplay)).GetAwaiter().GetResult();
+        return await client.GetFromJsonAsync<List<StatisticsCard>>("api/StatisticsCard/GetStatisticsCardDetail/" + CardName + "/" + Gameplay);
     }
     public async Task<List<StatisticsSkill>> GetStatisticsSkillByArchetypeGameplay(string archetype, string game)
     {

@@ -30,16 +30,17 @@ public class TierService(
             if (client.BaseAddress == null)
             {
                 Uri currenturi = new(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(currenturi.OriginalString.Replace(currenturi.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(currenturi.GetLeftPart(UriPartial.Authority));
             }
 
-            // The response is not checked, and any exception is caught below, so a failed add is
-            // not reported to the caller.
+            // The response is not checked; an exception is caught below and thrown again, so it
+            // reaches the caller.
             await client.PostAsJsonAsync("api/Tier/AddTier", Tier);
         }
         catch (Exception ex)
         {
             string message = ex.Message;
+            throw;
         }
 
     }
@@ -52,7 +53,7 @@ public class TierService(
             if (client.BaseAddress == null)
             {
                 Uri currenturi = new(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(currenturi.OriginalString.Replace(currenturi.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(currenturi.GetLeftPart(UriPartial.Authority));
             }
 
             await client.PostAsJsonAsync("api/Tier/DeleteTier", Tier);
@@ -60,6 +61,7 @@ public class TierService(
         catch (Exception ex)
         {
             string message = ex.Message;
+            throw;
         }
 
     }
@@ -72,7 +74,7 @@ public class TierService(
             if (client.BaseAddress == null)
             {
                 Uri currenturi = new(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(currenturi.OriginalString.Replace(currenturi.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(currenturi.GetLeftPart(UriPartial.Authority));
             }
 
             await client.PostAsJsonAsync("api/Tier/CreateChangeLog", banlistHistoryRequest);
@@ -80,6 +82,7 @@ public class TierService(
         catch (Exception ex)
         {
             string message = ex.Message;
+            throw;
         }
     }
     public async Task EditTier(Tier Tier)
@@ -90,7 +93,7 @@ public class TierService(
             if (client.BaseAddress == null)
             {
                 Uri currenturi = new(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(currenturi.OriginalString.Replace(currenturi.LocalPath, string.Empty));
+                client.BaseAddress = new Uri(currenturi.GetLeftPart(UriPartial.Authority));
             }
 
             await client.PostAsJsonAsync("api/Tier/EditTier", Tier);
@@ -98,13 +101,13 @@ public class TierService(
         catch (Exception ex)
         {
             string message = ex.Message;
+            throw;
         }
 
     }
 
     /// <summary>
-    /// Unlike the write methods, this call has no try/catch, so request and deserialization errors
-    /// reach the caller.
+    /// This call has no try/catch, so request and deserialization errors reach the caller.
     /// </summary>
     public async Task<List<Tier>> GetAllTier(bool IsInclude)
     {
@@ -113,7 +116,7 @@ public class TierService(
         if (client.BaseAddress == null)
         {
             Uri currenturi = new(Environment.GetEnvironmentVariable("_currentUrl"));
-            client.BaseAddress = new Uri(currenturi.OriginalString.Replace(currenturi.LocalPath, string.Empty));
+            client.BaseAddress = new Uri(currenturi.GetLeftPart(UriPartial.Authority));
         }
 
         returnTier = await client.GetFromJsonAsync<List<Tier>>($"api/Tier/GetAllTier/{IsInclude}");

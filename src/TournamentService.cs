@@ -45,7 +45,7 @@ namespace InterfaceService.Services
                 // null, so it must be set in any host where CreateClient can return a client
                 // without a base address.
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postCompetitorClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postCompetitorClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // The response is neither read nor checked, so a failed status code is not reported to
             // the caller. Only an exception from HttpClient, such as a connection failure, reaches
@@ -59,7 +59,7 @@ namespace InterfaceService.Services
             if (postDuelistClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postDuelistClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postDuelistClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postDuelistClient.PostAsJsonAsync("api/Tournaments/AddDuelist", Duelist);
         }
@@ -70,7 +70,7 @@ namespace InterfaceService.Services
             if (postTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postTournamentClient.PostAsJsonAsync("api/Tournaments/AddTournaments", Tournaments);
         }
@@ -81,7 +81,7 @@ namespace InterfaceService.Services
             if (postTournamentTypeClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postTournamentTypeClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postTournamentTypeClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postTournamentTypeClient.PostAsJsonAsync("api/Tournaments/AddTournamentsType", TournamentType);
         }
@@ -92,7 +92,7 @@ namespace InterfaceService.Services
             if (postCompetitorClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postCompetitorClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postCompetitorClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postCompetitorClient.PostAsJsonAsync("api/Tournaments/DeleteCompetitor", Competitor);
         }
@@ -103,7 +103,7 @@ namespace InterfaceService.Services
             if (postDuelistClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postDuelistClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postDuelistClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postDuelistClient.PostAsJsonAsync("api/Tournaments/DeleteDuelist", Duelist);
         }
@@ -114,7 +114,7 @@ namespace InterfaceService.Services
             if (postTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postTournamentClient.PostAsJsonAsync("api/Tournaments/DeleteTournaments", Tournaments);
         }
@@ -125,7 +125,7 @@ namespace InterfaceService.Services
             if (postTournamentTypeClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postTournamentTypeClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postTournamentTypeClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postTournamentTypeClient.PostAsJsonAsync("api/Tournaments/DeleteTournamentsType", TournamentType);
         }
@@ -136,7 +136,7 @@ namespace InterfaceService.Services
             if (postCompetitorClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postCompetitorClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postCompetitorClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postCompetitorClient.PostAsJsonAsync("api/Tournaments/EditCompetitor", Competitor);
         }
@@ -147,7 +147,7 @@ namespace InterfaceService.Services
             if (postCompetitorClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postCompetitorClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postCompetitorClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postCompetitorClient.PostAsJsonAsync("api/Tournaments/RemoveRegisterTeam", Competitor);
         }
@@ -157,7 +157,7 @@ namespace InterfaceService.Services
             if (postDuelistClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postDuelistClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postDuelistClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postDuelistClient.PostAsJsonAsync("api/Tournaments/RemoveRegisterDuelist", Duelist);
         }
@@ -168,7 +168,7 @@ namespace InterfaceService.Services
             if (postDuelistClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postDuelistClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postDuelistClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postDuelistClient.PostAsJsonAsync("api/Tournaments/EditDuelist", Duelist);
         }
@@ -179,7 +179,7 @@ namespace InterfaceService.Services
             if (postTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postTournamentClient.PostAsJsonAsync("api/Tournaments/EditTournaments", Tournaments);
         }
@@ -190,7 +190,7 @@ namespace InterfaceService.Services
             if (postTournamentTypeClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                postTournamentTypeClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                postTournamentTypeClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await postTournamentTypeClient.PostAsJsonAsync("api/Tournaments/EditTournamentsType", TournamentType);
         }
@@ -203,7 +203,7 @@ namespace InterfaceService.Services
             if (getTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                getTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                getTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // GetFromJsonAsync throws HttpRequestException on a non-success status. A JSON body of
             // "null" returns null, which is passed straight to the caller.
@@ -218,7 +218,7 @@ namespace InterfaceService.Services
             if (getTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                getTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                getTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             var result = await getTournamentClient.GetFromJsonAsync<List<Tournaments>>("api/Tournaments/GetLatestTournament");          
             return result;
@@ -286,7 +286,7 @@ namespace InterfaceService.Services
             if (gettTournamentTypeClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                gettTournamentTypeClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                gettTournamentTypeClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             var result = await gettTournamentTypeClient.GetFromJsonAsync<List<TournamentsType>>("api/Tournaments/GetAllTournamentsType");
             return result;
@@ -298,7 +298,7 @@ namespace InterfaceService.Services
             if (RegisterTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                RegisterTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                RegisterTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             var response = await RegisterTournamentClient.PostAsJsonAsync("api/Tournaments/RegisterTournament", RegisterTournamentModel);
@@ -317,7 +317,7 @@ namespace InterfaceService.Services
             if (RegisterTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                RegisterTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                RegisterTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             var response = await RegisterTournamentClient.PostAsJsonAsync("api/Tournaments/RegisterTeamTournament", RegisterTournamentTeamModel);
@@ -331,7 +331,7 @@ namespace InterfaceService.Services
             if (RegisterTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                RegisterTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                RegisterTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             // Cancelling reuses RegisterTournamentModel as the body, and its outcome is not
@@ -345,7 +345,7 @@ namespace InterfaceService.Services
             if (RegisterTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                RegisterTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                RegisterTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             // The bracket is filled on the server. This call only sends the model and does not
@@ -359,7 +359,7 @@ namespace InterfaceService.Services
             if (RegisterTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                RegisterTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                RegisterTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             // Clearing the bracket is likewise fire-and-forget as far as status codes go.
@@ -373,7 +373,7 @@ namespace InterfaceService.Services
             if (gettTournamentTypeClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                gettTournamentTypeClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                gettTournamentTypeClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             var result = await gettTournamentTypeClient.GetFromJsonAsync<TournamentsType>($"api/Tournaments/GetTournamentTypeById/{id}");
             return result;
@@ -394,7 +394,7 @@ namespace InterfaceService.Services
             if (UpgradeRankCompetitorClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                UpgradeRankCompetitorClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                UpgradeRankCompetitorClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // Rank progression is done entirely by the server from the posted competitor.
             await UpgradeRankCompetitorClient.PostAsJsonAsync("api/Tournaments/UpgradeRankCompetitor", Competitor);
@@ -407,7 +407,7 @@ namespace InterfaceService.Services
             if (Up1RankSwissRoundRobinClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                Up1RankSwissRoundRobinClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                Up1RankSwissRoundRobinClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // The whole tournament object is posted, and the server decides which competitors
             // advance one rank.
@@ -421,7 +421,7 @@ namespace InterfaceService.Services
             if (Up1RankSwissRoundRobinClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                Up1RankSwissRoundRobinClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                Up1RankSwissRoundRobinClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // This differs from Up1RankSwissRoundRobin only in the route, which the server uses to
             // choose its pairing.
@@ -435,7 +435,7 @@ namespace InterfaceService.Services
             if (Up1RankSwissRoundRobinClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                Up1RankSwissRoundRobinClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                Up1RankSwissRoundRobinClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             // The local variable name is shared with the Swiss methods, but the route is the
@@ -450,7 +450,7 @@ namespace InterfaceService.Services
             if (removeRoundClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                removeRoundClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                removeRoundClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             // The round to remove is identified from the posted competitor.
@@ -465,7 +465,7 @@ namespace InterfaceService.Services
             if (getTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                getTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                getTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // The userId is appended without escaping. It must be URL-safe or the route changes.
             var result = await getTournamentClient.GetFromJsonAsync<List<TournamentsType>>("api/Tournaments/GetTournamentsTypeByUserId/" + userId);
@@ -479,7 +479,7 @@ namespace InterfaceService.Services
             if (getTournamentClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                getTournamentClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                getTournamentClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             var result = await getTournamentClient.GetFromJsonAsync<List<Tournaments>>("api/Tournaments/GetTournamentsByUserId/" + userId);
             return result;
@@ -490,7 +490,7 @@ namespace InterfaceService.Services
             if (DeleteAllCompetitorDuelistClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                DeleteAllCompetitorDuelistClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                DeleteAllCompetitorDuelistClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // This is a GET request that deletes on the server, and its response is discarded.
             // Because GET can be retried or prefetched, this call should not be assumed to run
@@ -505,7 +505,7 @@ namespace InterfaceService.Services
             if (voteViewClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                voteViewClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                voteViewClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             // Reading votes needs a body, so it is sent as a POST to the "vote" route.
@@ -522,7 +522,7 @@ namespace InterfaceService.Services
             if (voteViewClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                voteViewClient.BaseAddress = new Uri(uri.OriginalString.Replace(uri.LocalPath, string.Empty));
+                voteViewClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             // Recording a vote does not check the response, so a rejected vote goes unnoticed by

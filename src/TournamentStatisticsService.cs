@@ -28,7 +28,7 @@ namespace InterfaceService.Services
 				// The null-forgiving operator only silences the compiler; an unset variable makes
 				// the Uri constructor throw here.
 				var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-				_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+				_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 			}
 			// The response is never checked, so a failed recalculation returns without any error
 			// reaching the caller.
@@ -41,7 +41,7 @@ namespace InterfaceService.Services
 			if (_httpClient.BaseAddress is null)
 			{
 				var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-				_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+				_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 			}
 			var returnValue = await _httpClient.GetAsync($"api/TournamentStatistics/CalculateTournamentStatisticsTool/{id}");
 		}

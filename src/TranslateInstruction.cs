@@ -28,7 +28,7 @@ namespace InterfaceService.Services
 			if (_httpClient.BaseAddress is null)
 			{
 				var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-				_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+				_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 			}
 			// The response status is ignored, so a rejected add returns silently.
 			await _httpClient.PostAsJsonAsync("api/TranslateInstruction/AddTranslateInstruction", TranslateGuide);
@@ -40,7 +40,7 @@ namespace InterfaceService.Services
 			if (_httpClient.BaseAddress is null)
 			{
 				var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-				_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+				_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 			}
 			await _httpClient.PostAsJsonAsync("api/TranslateInstruction/EditTranslateInstruction", TranslateGuide);
 		}
@@ -51,7 +51,7 @@ namespace InterfaceService.Services
 			if (_httpClient.BaseAddress is null)
 			{
 				var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-				_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+				_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 			}
 			// Delete also goes through POST with the full guide in the body, not through an HTTP
 			// DELETE.

@@ -32,7 +32,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		returnValue = await _httpClient.GetFromJsonAsync<List<GetRoles>>("api/User/GetAllRole");
 		return returnValue;
@@ -45,7 +45,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		returnValue = await _httpClient.GetFromJsonAsync<List<CustomUser>>($"api/User/GetAllUser/{IsInclude}");
 		return returnValue;
@@ -58,7 +58,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		returnValue = await _httpClient.GetFromJsonAsync<List<GetUserRoles>>("api/User/GetUserRole");
 		return returnValue;
@@ -123,7 +123,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		// The deck update is sent as a GET with the number before the user id in the route; the
 		// result is not checked.
@@ -137,7 +137,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		var result = await _httpClient.PostAsJsonAsync("api/User/AddCustomUser", CustomUser);
 		HttpResponseMessage postCall = result;
@@ -160,7 +160,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		
 		(await _httpClient.PostAsJsonAsync("api/User/EditCustomUser", CustomUser)).EnsureSuccessStatusCode();
@@ -185,7 +185,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		await _httpClient.PostAsJsonAsync("api/User/ChangeUserEmail", CustomUser);
 
@@ -205,7 +205,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		// The response is read only after the cache is cleared, so the cache is dropped even when
 		// the password change fails.
@@ -226,7 +226,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		var postCall = await _httpClient.PostAsJsonAsync("api/User/DeleteCustomUser", CustomUser);
 	}
@@ -239,7 +239,7 @@ public class UserService : IUserService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		returnValue = await _httpClient.GetFromJsonAsync<CustomUserProfile>($"api/User/GetUserProfile/{userId}");
 		return returnValue;

@@ -29,7 +29,7 @@ public class VideoGameplayService : IVideoGameplayService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		await _httpClient.PostAsJsonAsync("api/VideoGameplay/AddVideoGameplay", VideoGameplay);
 	}
@@ -40,7 +40,7 @@ public class VideoGameplayService : IVideoGameplayService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		await _httpClient.PostAsJsonAsync("api/VideoGameplay/DeleteVideoGameplay", VideoGameplay);
 	}
@@ -51,7 +51,7 @@ public class VideoGameplayService : IVideoGameplayService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		await _httpClient.PostAsJsonAsync("api/VideoGameplay/EditVideoGameplay", VideoGameplay);
 	}
@@ -108,7 +108,7 @@ public class VideoGameplayService : IVideoGameplayService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		returnValue = await _httpClient.GetFromJsonAsync<List<VideoGameplay>>($"api/VideoGameplay/GetAllVideoGameplay/{IsInclude}");
 		return returnValue;
@@ -122,7 +122,7 @@ public class VideoGameplayService : IVideoGameplayService
 		if (_httpClient.BaseAddress is null)
 		{
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-			_httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
 		// The user id goes into the path unencoded, so characters such as "/" change the route.
 		returnValue = await _httpClient.GetFromJsonAsync<List<VideoGameplay>>("api/VideoGameplay/GetVideoGameplayByUserId/" + UserId);

@@ -27,7 +27,7 @@ public class WorldService : IWorldService
         if (_httpClient.BaseAddress is null)
         {
             var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-            _httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+            _httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
         }
         await _httpClient.PostAsJsonAsync("api/World/AddWorld", world);
     }
@@ -38,7 +38,7 @@ public class WorldService : IWorldService
         if (_httpClient.BaseAddress is null)
         {
             var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-            _httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+            _httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
         }
         await _httpClient.PostAsJsonAsync("api/World/EditWorld", world);
     }
@@ -49,7 +49,7 @@ public class WorldService : IWorldService
         if (_httpClient.BaseAddress is null)
         {
             var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-            _httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+            _httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
         }
         // Delete is a POST carrying the whole world; the status is not checked.
         await _httpClient.PostAsJsonAsync("api/World/DeleteWorld", world);
@@ -63,7 +63,7 @@ public class WorldService : IWorldService
         if (_httpClient.BaseAddress is null)
         {
             var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
-            _httpClient.BaseAddress = (new Uri(baseuri.OriginalString.Replace(baseuri.LocalPath, string.Empty)));
+            _httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
         }
         // The full world list needs the authenticated client, even though it is a read.
         returnValue = await _httpClient.GetFromJsonAsync<List<World>>($"api/World/GetAllWorld/{IsIncludeGameplay}");

@@ -67,6 +67,11 @@ public class ArchetypeTests
 
         site.Factory.Dispose();
         Assert.Empty(await archetypes.GetAllArchetypeByGameplayId(1));
+        foreach (var write in new Func<Task>[] { () => archetypes.AddDeckArchetype(new DeckArchetype { Name = "Lost" }), () => archetypes.EditDeckArchetype(new DeckArchetype { Id = 1 }),
+            () => archetypes.DeleteDeckArchetype(new DeckArchetype { Id = 1 }) })
+        {
+            await Assert.ThrowsAnyAsync<Exception>(write);
+        }
     }
 
     [Fact]
@@ -110,10 +115,11 @@ public class ArchetypeTests
         Assert.Equal([2], (await boxes.GetPackBoxModelByArchetypeGameplay("Blue-Eyes", "speed-duel")).Select(p => p.Box.Id));
 
         site.Factory.Dispose();
-        await boxes.AddBox(new ManageBoxModel { Box = new Box { Name = "Lost" } });
-        await boxes.EditBox(new ManageBoxModel { Box = new Box { Id = 2 } });
-        await boxes.DeleteBox(new Box { Id = 2 });
-        await Assert.ThrowsAnyAsync<Exception>(() => boxes.AddBoxType(new BoxType { Name = "Lost" }));
+        foreach (var write in new Func<Task>[] { () => boxes.AddBox(new ManageBoxModel { Box = new Box { Name = "Lost" } }), () => boxes.EditBox(new ManageBoxModel { Box = new Box { Id = 2 } }),
+            () => boxes.DeleteBox(new Box { Id = 2 }), () => boxes.AddBoxType(new BoxType { Name = "Lost" }) })
+        {
+            await Assert.ThrowsAnyAsync<Exception>(write);
+        }
     }
 
     [Fact]

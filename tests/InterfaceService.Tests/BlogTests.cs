@@ -33,6 +33,7 @@ public class BlogTests
         Assert.Equal("Deck guide", (await blog.GetSinglePostById(3)).Title);
         Assert.Equal("Deck guide", (await blog.GetSinglePostByIdEng(3)).Title);
         Assert.Equal(["Deck guide"], Titles(await blog.GetBlogPostSearch("guide")));
+        Assert.Empty(await blog.GetBlogPostSearch("guide?x"));
         Assert.Equal(["Deck guide"], Titles(await blog.GetBlogPostByCategorySlug("guides")));
         Assert.Equal(["New ban list", "Draft"], Titles(await blog.GetPostByUserId(new GetPostModel { UserId = "ann" })));
 
@@ -126,6 +127,14 @@ public class BlogTests
         Assert.Equal([1], (await guides.GetGuidesForGameplay("speed-duel")).Select(t => t.Id));
         Assert.Equal([1], (await guides.GetGuideByDeckId(4)).Select(t => t.Id));
         Assert.Equal(1, (await guides.GetSingleGuideTopicServerById(1, false)).Id);
+
+        site.Factory.Dispose();
+        foreach (var write in new Func<Task>[] { () => guides.AddGuideTopic(new GuideTopic()), () => guides.EditGuideTopic(new GuideTopic { Id = 1 }), () => guides.DeleteGuideTopic(new GuideTopic { Id = 1 }),
+            () => guides.AddGuide(new Guide()), () => guides.EditGuide(new Guide { Id = 1 }), () => guides.DeleteGuide(new Guide { Id = 1 }), () => guides.RemoveImage(new Guide { Id = 1 }),
+            () => guides.AddGuideCard(new GuideCard()), () => guides.EditGuideCard(new GuideCard { Id = 2 }), () => guides.DeleteGuideCard(new GuideCard { Id = 2 }) })
+        {
+            await Assert.ThrowsAnyAsync<Exception>(write);
+        }
     }
 
     [Fact]
@@ -159,10 +168,11 @@ public class BlogTests
         Assert.Equal(["Tier 1.5"], (await tiers.GetTierListByGameplaySlug("speed-duel")).Select(t => t.Name));
 
         site.Factory.Dispose();
-        await tiers.AddTier(new Tier { Name = "Lost" });
-        await tiers.EditTier(new Tier { Id = 2 });
-        await tiers.DeleteTier(new Tier { Id = 2 });
-        await tiers.CreateChangeLog(new BanlistHistoryRequest { Gameplay = "speed-duel" });
+        foreach (var write in new Func<Task>[] { () => tiers.AddTier(new Tier { Name = "Lost" }), () => tiers.EditTier(new Tier { Id = 2 }), () => tiers.DeleteTier(new Tier { Id = 2 }),
+            () => tiers.CreateChangeLog(new BanlistHistoryRequest { Gameplay = "speed-duel" }) })
+        {
+            await Assert.ThrowsAnyAsync<Exception>(write);
+        }
     }
 
     [Fact]
@@ -180,6 +190,8 @@ public class BlogTests
         await menus.EditMenuSelection(new MenuSelection { Id = 2, Name = "Card list", Url = "/cards", GameplayTypeId = 1, IsHot = true });
         await menus.DeleteMenuSelection(new MenuSelection { Id = 1 });
         Assert.Equal(["Card list", "Rush"], (await menus.GetAllMenu(false)).Select(m => m.Name));
+        await Assert.ThrowsAsync<HttpRequestException>(() => menus.EditMenuSelection(new MenuSelection { Id = 1, Name = "Gone" }));
+        await Assert.ThrowsAsync<HttpRequestException>(() => menus.DeleteMenuSelection(new MenuSelection { Id = 1 }));
         Assert.Empty(await menus.GetMenuByGameplaySlug("unknown"));
         site.Prerender();
         Assert.Equal(["Card list"], (await menus.GetMenuByGameplaySlug("speed-duel")).Select(m => m.Name));

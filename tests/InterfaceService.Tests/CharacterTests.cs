@@ -55,10 +55,12 @@ public class CharacterTests
         Assert.Equal("None", (await characters.GetNoSkillCharacterSkillByGameplayId(1)).Name);
 
         site.Factory.Dispose();
-        await characters.AddCharacter(new Character { Name = "Lost" });
-        await characters.EditCharacterSkill(new CharacterSkill { Id = 2 });
-        await characters.DeleteCharacterSkill(new CharacterSkill { Id = 2 });
-        await Assert.ThrowsAnyAsync<Exception>(() => characters.ReplaceCharacterSkillSingleWord(new ReplaceWordModel { OldWord = "a", NewWord = "b" }));
+        foreach (var write in new Func<Task>[] { () => characters.AddCharacter(new Character { Name = "Lost" }), () => characters.EditCharacter(new Character { Id = 1 }), () => characters.DeleteCharacter(new Character { Id = 1 }),
+            () => characters.AddCharacterSkill(new CharacterSkill { Name = "Lost" }), () => characters.EditCharacterSkill(new CharacterSkill { Id = 2 }), () => characters.DeleteCharacterSkill(new CharacterSkill { Id = 2 }),
+            () => characters.ReplaceCharacterSkillSingleWord(new ReplaceWordModel { OldWord = "a", NewWord = "b" }) })
+        {
+            await Assert.ThrowsAnyAsync<Exception>(write);
+        }
     }
 
     [Fact]

@@ -27,8 +27,9 @@ public class ClientTests
         Assert.Equal("http://server.example/", AnonymousBase("http://other.example/page", baseAddress: new Uri("http://server.example/")));
         Assert.Equal("https://dradanex.com/", AnonymousBase("https://dradanex.com/"));
         Assert.Equal("http://127.0.0.1:5080/", AnonymousBase("http://127.0.0.1:5080/decks/1"));
-        // The path "/a" also stands in the host, so cutting it leaves no address.
-        Assert.Equal("https://dradanex.com/", AnonymousBase("http://a/a"));
+        // Only the path is cut, also where it stands in the host too, or is a bare slash.
+        Assert.Equal("http://a/", AnonymousBase("http://a/a"));
+        Assert.Equal("http://127.0.0.1:5080/", AnonymousBase("http://127.0.0.1:5080/"));
         Assert.Equal("https://selrorel.com/", AnonymousBase("https://selrorel.com/", "https://selrorel.com/deck"));
         Assert.Equal("https://selrorel.com/mobile/", AnonymousBase("https://selrorel.com/", "https://selrorel.com/mobile/deck"));
     }
@@ -48,7 +49,15 @@ public class ClientTests
         navigation.NavigateTo("https://selrorel.com/deck");
         Assert.Equal("http://127.0.0.1:5080/", (await new BlazorWASMAuthenticatedHttpClient(new HttpClient(), navigation).CreateClient()).BaseAddress.ToString());
         Environment.SetEnvironmentVariable("_currentUrl", "http://a/a");
-        Assert.Equal("https://portal.example/", (await new BlazorWASMAuthenticatedHttpClient(new HttpClient(), navigation).CreateClient()).BaseAddress.ToString());
+        Assert.Equal("http://a/", (await new BlazorWASMAuthenticatedHttpClient(new HttpClient(), navigation).CreateClient()).BaseAddress.ToString());
+        Environment.SetEnvironmentVariable("_currentUrl", "http://127.0.0.1:5080/");
+        Assert.Equal("http://127.0.0.1:5080/", (await new BlazorWASMAuthenticatedHttpClient(new HttpClient(), navigation).CreateClient()).BaseAddress.ToString());
+
+        // A mobile page's shared client keeps working after its first request.
+        using var site = new Site(page: "https://selrorel.com/mobile/deck");
+        var shared = site.Get<IAuthenticatedHttpClient>();
+        await (await shared.CreateClient()).GetAsync("api/Gameplay/GetAllGamePlay");
+        Assert.Equal("https://duelsite.example/mobile/", (await shared.CreateClient()).BaseAddress.ToString());
     }
 
     private class StartedResponse : HttpResponseFeature

@@ -58,6 +58,8 @@ public class DeckTests
         Assert.Null(await decks.GetDeckById(99));
         Assert.Equal(0, await decks.AddDeck(new Deck { Name = "No format", GameplayTypeId = 9 }));
         await Assert.ThrowsAsync<Exception>(() => decks.EditDeckTournamentTool(new TournamentDeck { Deck = new Deck { Id = 99 } }));
+        await Assert.ThrowsAsync<Exception>(() => decks.EditDeck(new Deck { Id = 99 }));
+        await Assert.ThrowsAsync<Exception>(() => decks.DeleteDeck(new Deck { Id = 99 }));
 
         site.Prerender();
         Assert.Equal([1], Ids(await decks.GetDeckByCardName("Dark Magician", "speed-duel")));
