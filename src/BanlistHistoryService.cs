@@ -73,11 +73,11 @@ namespace InterfaceService.Services
         }
         public async Task<List<BanlistHistory>> GetAllBanlist()
         {
-            var returnMEssage = new List<BanlistHistory>();
+            var returnValue = new List<BanlistHistory>();
             try
             {
                 var client = await _authenticatedHttpClient.CreateClient();
-                returnMEssage = await client.GetFromJsonAsync<List<BanlistHistory>>($"api/BanlistHistory/GetAllBanlist");
+                returnValue = await client.GetFromJsonAsync<List<BanlistHistory>>($"api/BanlistHistory/GetAllBanlist");
             }
             catch (Exception ex)
             {
@@ -85,63 +85,63 @@ namespace InterfaceService.Services
                 // entries".
                 return null;
             }
-            return returnMEssage;
+            return returnValue;
         }
         public async Task<List<BanlistHistory>> GetBanlist(BanlistHistoryRequest banlistHistoryRequest)
         {
-            var returnMEssage = new List<BanlistHistory>();
+            var returnValue = new List<BanlistHistory>();
             try
             {
                 var client = _anonymousHttpClient.CreateAnonymousClient();
                 var response = await client.PostAsJsonAsync($"api/BanlistHistory/GetBanlist", banlistHistoryRequest);
                 // Turns a non-success status into an exception so it takes the null path below.
                 response.EnsureSuccessStatusCode();
-                returnMEssage = await response.Content.ReadFromJsonAsync<List<BanlistHistory>>();
+                returnValue = await response.Content.ReadFromJsonAsync<List<BanlistHistory>>();
             }
             catch (Exception ex)
             {
                 return null;
             }
-            return returnMEssage;
+            return returnValue;
 
         }
         public async Task<List<BanlistHistory>> GetBanlistNocache(BanlistHistoryRequest banlistHistoryRequest)
         {
-            var returnMEssage = new List<BanlistHistory>();
+            var returnValue = new List<BanlistHistory>();
             try
             {
                 var client = await _authenticatedHttpClient.CreateClient();
                 var response = await client.PostAsJsonAsync($"api/BanlistHistory/GetBanlistNocache", banlistHistoryRequest);
                 response.EnsureSuccessStatusCode();
-                returnMEssage = await response.Content.ReadFromJsonAsync<List<BanlistHistory>>();
+                returnValue = await response.Content.ReadFromJsonAsync<List<BanlistHistory>>();
             }
             catch (Exception ex)
             {
                 return null;
             }
-            return returnMEssage;
+            return returnValue;
 
         }
         public async Task<List<ShortBanlist>> GetShortBanlist(BanlistHistoryRequest banlistHistoryRequest)
         {
-            var returnMEssage = new List<ShortBanlist>();
+            var returnValue = new List<ShortBanlist>();
             try
             {
                 var client = _anonymousHttpClient.CreateAnonymousClient();
                 var response = await client.PostAsJsonAsync($"api/BanlistHistory/GetShortBanlist", banlistHistoryRequest);
                 response.EnsureSuccessStatusCode();
-                returnMEssage = await response.Content.ReadFromJsonAsync<List<ShortBanlist>>();
+                returnValue = await response.Content.ReadFromJsonAsync<List<ShortBanlist>>();
             }
             catch (Exception ex)
             {
                 return null;
             }
-            return returnMEssage;
+            return returnValue;
 
         }
         public async Task<List<ShortBanlist>> GetShortBanlistById(int Id)
         {
-            var returnMEssage = new List<ShortBanlist>();
+            var returnValue = new List<ShortBanlist>();
             try
             {
                 var client = _anonymousHttpClient.CreateAnonymousClient();
@@ -149,38 +149,38 @@ namespace InterfaceService.Services
                 // finishing before the page is rendered.
                 if (_prerenderService.IsPrerendering())
                 {
-                    returnMEssage = Task.Run(() => client.GetFromJsonAsync<List<ShortBanlist>>($"api/BanlistHistory/GetShortBanlistById/{Id}")).GetAwaiter().GetResult();
+                    returnValue = Task.Run(() => client.GetFromJsonAsync<List<ShortBanlist>>($"api/BanlistHistory/GetShortBanlistById/{Id}")).GetAwaiter().GetResult();
                 }
                 else
                 {
-                    returnMEssage = await client.GetFromJsonAsync<List<ShortBanlist>>($"api/BanlistHistory/GetShortBanlistById/{Id}");
+                    returnValue = await client.GetFromJsonAsync<List<ShortBanlist>>($"api/BanlistHistory/GetShortBanlistById/{Id}");
                 }
             }
             catch (Exception ex)
             {
                 return null;
             }
-            return returnMEssage;
+            return returnValue;
 
         }
         public async Task<List<BanlistHistory>> GetBanlistById(int Id)
         {
-            var returnMEssage = new List<BanlistHistory>();
+            var returnValue = new List<BanlistHistory>();
             try
             {
                 var client = _anonymousHttpClient.CreateAnonymousClient();
-                returnMEssage = await client.GetFromJsonAsync<List<BanlistHistory>>($"api/BanlistHistory/GetBanlistById/{Id}");
+                returnValue = await client.GetFromJsonAsync<List<BanlistHistory>>($"api/BanlistHistory/GetBanlistById/{Id}");
             }
             catch (Exception ex)
             {
                 return null;
             }
-            return returnMEssage;
+            return returnValue;
 
         }
         public async Task<List<SelectDropDown>> GetBanlistLogs(string gameplay)
         {
-            var returnMEssage = new List<SelectDropDown>();
+            var returnValue = new List<SelectDropDown>();
             try
             {
                 var client = _anonymousHttpClient.CreateAnonymousClient();
@@ -188,18 +188,18 @@ namespace InterfaceService.Services
                 // awaited normally.
                 if (_prerenderService.IsPrerendering())
                 {
-                    returnMEssage = Task.Run(() => client.GetFromJsonAsync<List<SelectDropDown>>($"api/BanlistHistory/GetBanlistLogs/{gameplay}")).GetAwaiter().GetResult();
+                    returnValue = Task.Run(() => client.GetFromJsonAsync<List<SelectDropDown>>($"api/BanlistHistory/GetBanlistLogs/{gameplay}")).GetAwaiter().GetResult();
                 }
                 else
                 {
-                    returnMEssage = await client.GetFromJsonAsync<List<SelectDropDown>>($"api/BanlistHistory/GetBanlistLogs/{gameplay}");
+                    returnValue = await client.GetFromJsonAsync<List<SelectDropDown>>($"api/BanlistHistory/GetBanlistLogs/{gameplay}");
                 }
             }
             catch (Exception ex)
             {
                 return null;
             }
-            return returnMEssage;
+            return returnValue;
         }
     }
 }

@@ -27,32 +27,32 @@ namespace InterfaceService.Services
             {
                 // Throws if the "_currentUrl" environment variable is unset, because Uri rejects
                 // null.
-                var s = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
                 // Only addresses outside this list are trimmed; listed ones are already bare roots
                 // with a trailing slash.
-                if (s.OriginalString != "https://localhost:44347/" &&
-                    s.OriginalString != "https://www.portal.example/" &&
-                    s.OriginalString != "https://portal.example/" &&
-                    s.OriginalString != "https://portal-vn.example/" &&
-                    s.OriginalString != "https://portal-alt.example/" &&
-                    s.OriginalString != "https://portal-app.example/" &&
-                    s.OriginalString != "https://portal-test.example/" &&
-                    s.OriginalString != "https://duelsite-app.example/" &&
-                    s.OriginalString != "https://www.duelsite.example/" &&
-                    s.OriginalString != "https://duelsite.example/")
+                if (uri.OriginalString != "https://localhost:44347/" &&
+                    uri.OriginalString != "https://www.portal.example/" &&
+                    uri.OriginalString != "https://portal.example/" &&
+                    uri.OriginalString != "https://portal-vn.example/" &&
+                    uri.OriginalString != "https://portal-alt.example/" &&
+                    uri.OriginalString != "https://portal-app.example/" &&
+                    uri.OriginalString != "https://portal-test.example/" &&
+                    uri.OriginalString != "https://duelsite-app.example/" &&
+                    uri.OriginalString != "https://www.duelsite.example/" &&
+                    uri.OriginalString != "https://duelsite.example/")
                     try
                     {
-                        s = new Uri(s.GetLeftPart(UriPartial.Authority));
+                        uri = new Uri(uri.GetLeftPart(UriPartial.Authority));
 
                     }
                     catch (UriFormatException ex) {
-                        s = new Uri("https://portal.example");
+                        uri = new Uri("https://portal.example");
                     }
-                if(s ==  null)
+                if(uri ==  null)
                 {
-                    s = new Uri("https://portal.example");
+                    uri = new Uri("https://portal.example");
                 }
-                _httpClient.BaseAddress = s;
+                _httpClient.BaseAddress = uri;
 
             }
             // Runs on every call, not only the first, so the mobile base address replaces whatever

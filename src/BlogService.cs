@@ -32,8 +32,8 @@ namespace InterfaceService.Services
             // yet.
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // A rejected post throws, so the caller learns the comment was not saved.
             (await client.PostAsJsonAsync("api/Blog/CreateNewComment", comment)).EnsureSuccessStatusCode();
@@ -46,8 +46,8 @@ namespace InterfaceService.Services
 
             if (Client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                Client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                Client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             // The booleans are written into the path as "True"/"False", as bool.ToString gives
             // them.
@@ -146,8 +146,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/AddBlogPost", BlogPost);
         }
@@ -157,8 +157,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/EditBlogPost", BlogPost);
         }
@@ -168,8 +168,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/DeleteBlogPost", BlogPost);
         }
@@ -179,8 +179,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             await client.PostAsJsonAsync("api/Blog/AddBlogCategory", BlogCategory);
@@ -191,8 +191,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/EditBlogCategory", BlogCategory);
         }
@@ -202,8 +202,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/DeleteBlogCategory", BlogCategory);
         }
@@ -213,8 +213,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/AddBlogTag", BlogTag);
         }
@@ -224,8 +224,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/EditBlogTag", BlogTag);
         }
@@ -235,8 +235,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/DeleteBlogTag", BlogTag);
         }
@@ -247,8 +247,8 @@ namespace InterfaceService.Services
             var result = new List<BlogPost>();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
             // A POST is used for this query so the model travels in the body; the result is read
@@ -283,8 +283,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/AddBlogDetails", BlogPostDetails);
         }
@@ -294,8 +294,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/EditBlogDetails", BlogPostDetails);
         }
@@ -305,8 +305,8 @@ namespace InterfaceService.Services
             HttpClient client = await _authenticatedHttpClient.CreateClient();
             if (client.BaseAddress == null)
             {
-                var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
             await client.PostAsJsonAsync("api/Blog/DeleteBlogDetails", BlogPostDetails);
         }
@@ -337,8 +337,8 @@ namespace InterfaceService.Services
             {
                 if (client.BaseAddress == null)
                 {
-                    var y = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                    client.BaseAddress = new Uri(y.GetLeftPart(UriPartial.Authority));
+                    var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
+                    client.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
                 }
                 await client.PostAsJsonAsync("api/Blog/RemoveImage", BlogPostDetails);
             }catch(Exception ex)

@@ -215,7 +215,7 @@ namespace InterfaceService.Services
             }
             catch (Exception ex)
             {
-                var massage = ex.Message;
+                var message = ex.Message;
             }
 
             return returnValue;
@@ -283,7 +283,7 @@ namespace InterfaceService.Services
             }
             catch (Exception ex)
             {
-                var massage = ex.Message;
+                var message = ex.Message;
             }
             return returnList;
         }
@@ -326,7 +326,7 @@ namespace InterfaceService.Services
             }
             catch (Exception ex)
             {
-                var massage = ex.Message;
+                var message = ex.Message;
             }
             return returnList;
         }
@@ -342,7 +342,7 @@ namespace InterfaceService.Services
             }
             catch (Exception ex)
             {
-                var massage = ex.Message;
+                var message = ex.Message;
             }
             return returnList;
         }
@@ -363,7 +363,7 @@ namespace InterfaceService.Services
             }
             catch (Exception ex)
             {
-                var massage = ex.Message;
+                var message = ex.Message;
             }
             return returnList;
         }
@@ -381,7 +381,7 @@ namespace InterfaceService.Services
             }
             catch (Exception ex)
             {
-                var massage = ex.Message;
+                var message = ex.Message;
             }
             return returnList;
         }
@@ -399,7 +399,7 @@ namespace InterfaceService.Services
             }
             catch (Exception ex)
             {
-                var massage = ex.Message;
+                var message = ex.Message;
             }
             return returnList;
         }
@@ -417,7 +417,7 @@ namespace InterfaceService.Services
             }
             catch (Exception ex)
             {
-                var massage = ex.Message;
+                var message = ex.Message;
             }
             return returnList;
         }

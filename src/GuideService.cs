@@ -500,19 +500,19 @@ namespace InterfaceService.Services
 
             if (_prerenderService.IsPrerendering())
             {
-                var requestt = await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<GuideTopic>>("api/Guide/GetGuidesForGameplay/" + gameplay)
+                var fromJsonResult = await _anonymousHttpClient.CreateAnonymousClient().GetFromJsonAsync<List<GuideTopic>>("api/Guide/GetGuidesForGameplay/" + gameplay)
                     .ConfigureAwait(false);
 
-                res = requestt.ConvertToV2();
+                res = fromJsonResult.ConvertToV2();
             }
             else
             {
-                var request = await _guideServiceClient.GetGuidesForGameplayAsync(new RequestGuide()
+                var response = await _guideServiceClient.GetGuidesForGameplayAsync(new RequestGuide()
                 {
                     Slug = gameplay
                 });
 
-                res = request.GuideTopics;
+                res = response.GuideTopics;
             }
 
 

@@ -11,8 +11,8 @@ namespace InterfaceService.Services
     {
         Task<List<World>> GetWorldByGameplayId(int id);
         Task<List<World>> GetAllWorld(bool IsIncludeGameplay);
-        Task AddWorld(World game);
-        Task EditWorld(World game);
-        Task DeleteWorld(World game);
+        Task AddWorld(World world);
+        Task EditWorld(World world);
+        Task DeleteWorld(World world);
     }
 }

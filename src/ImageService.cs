@@ -232,11 +232,10 @@ namespace InterfaceService.Services
 
             using (HttpClient client = new HttpClient())
             {
-                var respone = client.GetAsync(AzureBlob.Url);
-                await respone;
-                if (respone.Result.IsSuccessStatusCode)
+                var response = await client.GetAsync(AzureBlob.Url);
+                if (response.IsSuccessStatusCode)
                 {
-                    var body = await respone.Result.Content.ReadAsByteArrayAsync();
+                    var body = await response.Content.ReadAsByteArrayAsync();
                     // The content type comes from the text after the last dot in the URL's path.
                     // For example, "a/b.png?t=1" gives "image/png". A path with no dot yields a
                     // wrong value.

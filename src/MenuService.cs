@@ -42,12 +42,12 @@ public class MenuService : IMenuService
 
         // A second gRPC-Web channel to a fixed partner address, used when the current page address
         // passes IsSelroRel.
-        var harder = new GrpcWebHandler(new HttpClientHandler());
-        var chaneelSelroRel = GrpcChannel.ForAddress("https://partner-site.example/", new GrpcChannelOptions
+        var handler = new GrpcWebHandler(new HttpClientHandler());
+        var selrorelChannel = GrpcChannel.ForAddress("https://partner-site.example/", new GrpcChannelOptions
         {
-            HttpHandler = harder,
+            HttpHandler = handler,
         });
-        _selrorelMenuSelectionServiceClient = new MenuSelectionServiceClient(chaneelSelroRel);
+        _selrorelMenuSelectionServiceClient = new MenuSelectionServiceClient(selrorelChannel);
     }
     /// <summary>
     /// BaseUrl is not read by any method shown here.

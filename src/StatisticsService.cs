@@ -54,15 +54,15 @@ public class StatisticsService(IAnonymousHttpClient anonymousHttpClient,
         {
             if (_navigationManager.Uri.IsSelroRel())
             {
-                var caseResponse = await _selrorelCardServiceClient.GetStatisticsCardByArchetypeGameplayAsync(new RequestStatisticV4() { Archetype = Archetype, Slug = Gameplay });
+                var response = await _selrorelCardServiceClient.GetStatisticsCardByArchetypeGameplayAsync(new RequestStatisticV4() { Archetype = Archetype, Slug = Gameplay });
                 // The gRPC reply holds V4 cards, and ConvertToV1 maps them to the StatisticsCard
                 // shape the REST path returns, so callers see one type.
-                returnResult = caseResponse.Cards.ToList().ConvertToV1();
+                returnResult = response.Cards.ToList().ConvertToV1();
             }
             else
             {
-                var caseResponse = await _cardServiceClient.GetStatisticsCardByArchetypeGameplayAsync(new RequestStatisticV4() { Archetype = Archetype, Slug = Gameplay });
-                returnResult = caseResponse.Cards.ToList().ConvertToV1();
+                var response = await _cardServiceClient.GetStatisticsCardByArchetypeGameplayAsync(new RequestStatisticV4() { Archetype = Archetype, Slug = Gameplay });
+                returnResult = response.Cards.ToList().ConvertToV1();
             }
 
         }

@@ -431,16 +431,14 @@ namespace InterfaceService.Services
 
         public async Task Up1RankEliminationRandom(Tournaments Tournaments)
         {
-            var Up1RankSwissRoundRobinClient = await _authenticatedHttpClient.CreateClient();
-            if (Up1RankSwissRoundRobinClient.BaseAddress == null)
+            var Up1RankEliminationRandomClient = await _authenticatedHttpClient.CreateClient();
+            if (Up1RankEliminationRandomClient.BaseAddress == null)
             {
                 var uri = new Uri(Environment.GetEnvironmentVariable("_currentUrl"));
-                Up1RankSwissRoundRobinClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
+                Up1RankEliminationRandomClient.BaseAddress = new Uri(uri.GetLeftPart(UriPartial.Authority));
             }
 
-            // The local variable name is shared with the Swiss methods, but the route is the
-            // elimination one.
-            await Up1RankSwissRoundRobinClient.PostAsJsonAsync("api/Tournaments/Up1RankEliminationRandom", Tournaments);
+            await Up1RankEliminationRandomClient.PostAsJsonAsync("api/Tournaments/Up1RankEliminationRandom", Tournaments);
 
         }
 
