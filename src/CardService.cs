@@ -302,8 +302,7 @@ namespace InterfaceService.Services
                 }
                 else
                 {
-                    var tName = "GetNumberOfCard";
-                    var key = $"{tName}-{NumberOfCard}";
+                    var key = $"{nameof(GetNumberOfCard)}-{NumberOfCard}";
                     var hour = 2;
                     var checkedTime = await _localStorage.GetItemTime(key, hour);
                     // Local-storage cache rule: refetch when the stored time is at least 2 hours

@@ -107,7 +107,7 @@ namespace InterfaceService.Services
                 // This key has the form "GetGuideTopicForGuidePageByGameplayId-{id}", for example
                 // "GetGuideTopicForGuidePageByGameplayId-7". It follows the same one-hour rule as
                 // the slug-based lookup above.
-                string key = $"{"GetGuideTopicForGuidePageByGameplayId"}-{id}";
+                string key = $"{nameof(GetGuideTopicForGuidePageByGameplayId)}-{id}";
                 int hour = 1;
                 var time = await _localStorage.GetItemTime(key, hour);
                 if ((DateTime.Now - time).TotalHours >= (hour))

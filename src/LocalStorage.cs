@@ -39,8 +39,7 @@ public class LocalStorage : ILocalStorage
         {
             // With no timestamp, this returns a time twice the window in the past, e.g. hour 24
             // gives 48 hours ago, so callers treat the entry as expired.
-            var minusHour = (-2 * hour);
-            return DateTime.Now.AddHours(minusHour);
+            return DateTime.Now.AddHours(-2 * hour);
         }
 
         try
@@ -50,14 +49,12 @@ public class LocalStorage : ILocalStorage
             var json = await _jSRuntime.InvokeAsync<string>(GetLocalStorage, [key]).ConfigureAwait(continueOnCapturedContext: false);
             if (string.IsNullOrEmpty(json) || json == "null" || json == "\"\"")
             {
-                var minusHour = (-2 * hour);
-                return DateTime.Now.AddHours(minusHour);
+                return DateTime.Now.AddHours(-2 * hour);
             }
         }
         catch (Exception)
         {
-            var minusHour = (-2 * hour);
-            return DateTime.Now.AddHours(minusHour);
+            return DateTime.Now.AddHours(-2 * hour);
         }
 
 

@@ -139,12 +139,11 @@ public class UserService : IUserService
 			var baseuri = new Uri(Environment.GetEnvironmentVariable("_currentUrl")!);
 			_httpClient.BaseAddress = (new Uri(baseuri.GetLeftPart(UriPartial.Authority)));
 		}
-		var result = await _httpClient.PostAsJsonAsync("api/User/AddCustomUser", CustomUser);
-		HttpResponseMessage postCall = result;
+		HttpResponseMessage postCall = await _httpClient.PostAsJsonAsync("api/User/AddCustomUser", CustomUser);
 		// Reads the created user's value from a TrackingNumber body; a body that deserializes to
 		// null throws here.
 		var model = await postCall.Content.ReadFromJsonAsync<TrackingNumber>();
-		return await Task.FromResult(model.Value);
+		return model.Value;
 	}
 
 	public async Task<string> AddShopCustomUser(CustomUser CustomUser)
@@ -170,7 +169,7 @@ public class UserService : IUserService
 			var pathNameLocalStorage = "GetSingleUserByEmail-" + CustomUser.Email;
 			// The timestamp key follows the pattern "key-SetTime-24", matching the 24-hour window
 			// used when the profile was cached.
-			var pathNameLocalStorageTime = $"{pathNameLocalStorage}-SetTime-{24}";
+			var pathNameLocalStorageTime = $"{pathNameLocalStorage}-SetTime-24";
 			// Both the profile and its timestamp are blanked first, and then the entry is removed,
 			// so the next lookup must go to the API.
 			await _localStorage.SetItem(pathNameLocalStorage, string.Empty);
