@@ -94,9 +94,9 @@ namespace InterfaceService.Services
                 }
                 else
                 {
-                    var combov1 = await _comboServiceClient.GetComboByIdAsync(new RequestComboId() { ComboId = id });
+                    var response = await _comboServiceClient.GetComboByIdAsync(new RequestComboId() { ComboId = id });
 
-                    returnValue = combov1.ConvertToV1();
+                    returnValue = response.ConvertToV1();
                 }
 
             }
